@@ -1,0 +1,32 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class RocketGoombaController : MonoBehaviour, IDeserializable, IActivateable
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+
+    public void Deserialize(List<object> serializedData)
+    {
+        // Element 2 holds the first point; entries 1 and 2 divided by 50 give world x and y.
+        List<object> firstPoint = serializedData[2] as List<object>;
+        int roundError = System.Convert.ToInt32(firstPoint[1]);
+        int heightError = System.Convert.ToInt32(firstPoint[2]);
+        transform.position = new Vector3(roundError / 50f, heightError / 50f, 0f);
+    }
+
+    public void Activate()
+    {
+        // The enemy stays inactive until the level activates it.
+        gameObject.SetActive(true);
+    }
+}
