@@ -94,7 +94,7 @@ public class FollowTargetCastle : MonoBehaviour {
 
     public void SetCameraPosition(CameraPosition position)
     {
-        if (position == CameraPosition.Center)
+        if (position == CameraPosition.Centered)
         {
             horizontalOffset = 0;
         }

@@ -83,11 +83,11 @@ public class Replayer : MonoBehaviour
                 return action.DoAction() == doActionReturnsTrue;
             }
             );
-            // The loop keeps going past five tries and only warns, so an action that always fails
-            // hangs the game.
+            // After five tries it warns and gives up, so an action that always fails is dropped.
             if(tries > 5)
             {
                 Debug.LogWarning("Can't play frame after " + tries + " iterations.");
+                break;
             }
         }
         lastUpdate.Clear();

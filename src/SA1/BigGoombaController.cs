@@ -50,7 +50,7 @@ namespace SA1{
                 }
             }
 
-            controller.Move(velocity * Time.deltaTime);
+            controller.Move(velocity * Time.deltaTime, false);
         }
 
         void OnCollisionEnter2D(Collision2D other){
@@ -61,7 +61,7 @@ namespace SA1{
                 
                 // Only a hit from within 40 degrees of straight up turns an expanded goomba into
                 // its shell, and only once.
-                if (Mathf.Abs(angleWB) < 40 && state == BigGoombaState.EXPANDED){
+                if (Mathf.Abs(angleWB) < 40 && state == BigGoombaState.Normal){
                     state = BigGoombaState.InShell;
                     GetComponent<SpriteRenderer>().sprite = inShellSprite;
                     // The collider is resized to the shell sprite, 0.5 smaller in height and

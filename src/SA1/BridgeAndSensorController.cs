@@ -20,7 +20,9 @@ namespace SA1 {
         }
 
         void OnTriggerEnter2D(Collider2D other) {
-        
+            if (!falling && other.CompareTag("Player")) {
+                StartCoroutine(ShakeAndFall());
+            }
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace SA1
         float activateDiff;
         public bool active = false;
 
-        public CollisionType collisionType = CollisionType.Grabby;
+        public CollisionType collisionType = SA1.CollisionType.Grabby;
         bool stopMovement = false;
         bool playerGrab = false;
 

@@ -84,11 +84,11 @@ namespace SA1
             if (this.spawnBoxCollider != null)
             {
                 if (!dontMove)
-                    controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime);
+                    controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime, false);
             } else {
                 // Move Character
                 if (!dontMove)
-                    controller.Move(velocity * Time.deltaTime);
+                    controller.Move(velocity * Time.deltaTime, false);
             }
 
             // Falling below y = -5 removes the mushroom.

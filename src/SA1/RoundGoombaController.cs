@@ -78,9 +78,9 @@ namespace SA1 {
 
       // While emerging it rises straight up at spawnSpeed and ignores gravity and walking.
       if (spawnBoxCollider != null) {
-        controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime, ignoreTriggers: false);
+        controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime, false);
       } else {
-        controller.Move(velocity * Time.deltaTime, ignoreTriggers: false);
+        controller.Move(velocity * Time.deltaTime, false);
       }
 
       // Destroyed once it falls below y = -5.

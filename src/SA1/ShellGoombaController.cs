@@ -102,7 +102,7 @@ namespace SA1 {
 				fromTop = true;
 			}
 
-			if(state == SheelGoombaState.Goomba) {
+			if(state == SheelGoombaState.OutOfShell) {
 				if (fromTop) {
 					// Set into Sheel form
 					state = SheelGoombaState.InShell;

@@ -15,7 +15,7 @@ namespace SA1
         public int direction = -1;
         public float spawnSpeed = 1f;
 
-        public CollisionType collisionType = CollisionType.Enemy;
+        public CollisionType collisionType = SA1.CollisionType.Enemy;
 
         public float jumpVelocity = 10f;
         public float jumpInterval = 5f;
@@ -100,11 +100,11 @@ namespace SA1
             // gravity and direction.
             if (spawnBoxCollider != null)
             {
-                controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime);
+                controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime, false);
             }
             else
             {
-                controller.Move(velocity * Time.deltaTime);
+                controller.Move(velocity * Time.deltaTime, false);
             }
         }
 

@@ -16,7 +16,7 @@ namespace SA1
         public float spawnSpeed = 1f;
         public float bounceSpeed = 1f;
 
-        public CollisionType collisionType = CollisionType.Enemy;
+        public CollisionType collisionType = SA1.CollisionType.Enemy;
 
         public float gravity = -15f;
         Vector2 velocity = new Vector2();
@@ -43,11 +43,11 @@ namespace SA1
             velocity.x = speed * direction;
             if (spawnBoxCollider != null)
             {
-                controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime);
+                controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime, false);
             }
             else
             {
-                controller.Move(velocity * Time.deltaTime);
+                controller.Move(velocity * Time.deltaTime, false);
             }
 
             // Removed once it falls below y = -5.

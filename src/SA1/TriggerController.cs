@@ -231,9 +231,10 @@ namespace SA1
             }
 
             List<object> scriptData = serializedData[6] as List<object>;
-            // Script names are stored without namespace, so the SA1 prefix is added for
-            // Type.GetType.
+            // Script names are stored without namespace: those in SA1 take its prefix for
+            // Type.GetType, the global ones keep their plain name.
             script = "SA1." + Convert.ToString(scriptData[1]);
+            if (Type.GetType(script) == null) script = Convert.ToString(scriptData[1]);
             Type scriptType = Type.GetType(script);
 
             List<object> typeData = serializedData[7] as List<object>;

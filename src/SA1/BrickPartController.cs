@@ -1,0 +1,64 @@
+using UnityEngine;
+
+namespace SA1
+{
+    /// <summary>
+    /// A fragment thrown by a breaking brick, block or ground tile ("Prefabs/BrickPart"). It flies
+    /// under gravity from the velocity its spawner gives it and leaves once below the camera's view:
+    /// back to BrickPartPool when it came from there, else destroyed.
+    /// </summary>
+    public class BrickPartController : MonoBehaviour
+    {
+        public Vector2 velocity;
+        public int tileset = 1;
+
+        // Any tileset other than 1 uses tile2, as in GroundTileController.
+        public Sprite tile;
+        public Sprite tile2;
+
+        public float gravity = -15f;
+
+        // Set by BrickPartPool; not public, so Instantiate does not copy it to a clone.
+        internal bool pooled;
+
+        private SpriteRenderer spriteRenderer;
+
+        void Update()
+        {
+            // The spawner sets tileset after handing the part out, so the sprite is picked here.
+            if (spriteRenderer == null)
+            {
+                spriteRenderer = GetComponent<SpriteRenderer>();
+            }
+            Sprite sprite = (tileset == 1) ? tile : tile2;
+            if (spriteRenderer != null && sprite != null)
+            {
+                spriteRenderer.sprite = sprite;
+            }
+
+            velocity.y += gravity * Time.deltaTime;
+            transform.position += (Vector3)(velocity * Time.deltaTime);
+
+            // Without a camera the level floor, y = 0, is the bottom of the view.
+            Camera cam = Camera.main;
+            float bottom = (cam != null) ? cam.transform.position.y - cam.orthographicSize : 0f;
+            // One unit of margin so the whole sprite is out of sight.
+            if (transform.position.y < bottom - 1f)
+            {
+                Leave();
+            }
+        }
+
+        void Leave()
+        {
+            if (pooled)
+            {
+                gameObject.SetActive(false);
+            }
+            else
+            {
+                Destroy(gameObject);
+            }
+        }
+    }
+}

@@ -1,0 +1,38 @@
+using UnityEngine;
+
+namespace SA1
+{
+    /// <summary>
+    /// A circle that SpawnOrangeCircles launches ("Prefabs/Orange_Circle"): it flies under gravity
+    /// from the velocity the spawner gives it, kills the player it touches (a trigger collider), and
+    /// leaves once it falls below the camera's view.
+    /// </summary>
+    public class OrangeCircleController : MonoBehaviour
+    {
+        public Vector2 velocity;
+        public float gravity = -15f;
+
+        void Update()
+        {
+            velocity.y += gravity * Time.deltaTime;
+            transform.position += (Vector3)(velocity * Time.deltaTime);
+
+            // The spawner may sit below the view, so only a falling circle leaves. Without a
+            // camera the level floor, y = 0, is the bottom of the view.
+            Camera cam = Camera.main;
+            float bottom = (cam != null) ? cam.transform.position.y - cam.orthographicSize : 0f;
+            if (velocity.y < 0 && transform.position.y < bottom - 1f)
+            {
+                Destroy(gameObject);
+            }
+        }
+
+        void OnTriggerEnter2D(Collider2D other)
+        {
+            if (other.CompareTag("Player"))
+            {
+                other.GetComponent<Player>().Die();
+            }
+        }
+    }
+}
