@@ -143,8 +143,7 @@ public static class Scenes
         Camera camera = MainCamera(5);
         GameObject cameraObject = camera.gameObject;
         cameraObject.layer = LayerMask.NameToLayer("Ground");
-        CameraSize cameraSize = cameraObject.AddComponent<CameraSize>();
-        cameraSize.h1536p = cameraSize.h1080p = cameraSize.h750p = cameraSize.h720p = cameraSize.h640p = 5;
+        cameraObject.AddComponent<CameraSize>();
         FollowTarget follow = cameraObject.AddComponent<FollowTarget>();
         BoxCollider2D left = cameraObject.AddComponent<BoxCollider2D>();
         BoxCollider2D right = cameraObject.AddComponent<BoxCollider2D>();

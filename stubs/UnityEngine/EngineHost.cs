@@ -104,7 +104,7 @@ namespace UnityEngine
             {
                 if (Object.IsNull(inv.target) || inv.target.go.isAsset) continue;
                 MethodInfo m = FindMethod(inv.target.GetType(), inv.method, 0);
-                if (m == null) Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.method + " couldn't be called.");
+                if (m == null || m.GetParameters().Length != 0) Debug.LogError("Trying to Invoke method: " + inv.target.GetType().Name + "." + inv.method + " couldn't be called.");
                 else Call(inv.target, m, null);
             }
 
@@ -203,7 +203,7 @@ namespace UnityEngine
         internal static void Send(Object target, string name)
         {
             MethodInfo m = FindMethod(target.GetType(), name, 0);
-            if (m != null) Call(target, m, null);
+            if (m != null && m.GetParameters().Length == 0) Call(target, m, null);
         }
 
         // Physics messages go to every script of a live object, enabled or not (as Unity documents).

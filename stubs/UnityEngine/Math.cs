@@ -33,25 +33,23 @@ namespace UnityEngine
             float maxSpeed = Infinity) =>
             SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
 
-        // Critically damped spring (the documented algorithm behind Unity's SmoothDamp).
+        // A critically damped spring pulling current toward target, solved exactly over
+        // deltaTime. The pull starts from at most maxSpeed * smoothTime away, and the result never
+        // passes the target.
         public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime,
             float maxSpeed, float deltaTime)
         {
             smoothTime = Max(0.0001f, smoothTime);
             float omega = 2f / smoothTime;
-            float x = omega * deltaTime;
-            float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float originalTarget = target;
-            float maxChange = maxSpeed * smoothTime;
-            float change = Clamp(current - target, -maxChange, maxChange);
-            target = current - change;
-            float temp = (currentVelocity + omega * change) * deltaTime;
-            currentVelocity = (currentVelocity - omega * temp) * exp;
-            float output = target + (change + temp) * exp;
-            if (originalTarget - current > 0f == output > originalTarget)
+            float offset = Clamp(current - target, -maxSpeed * smoothTime, maxSpeed * smoothTime);
+            float decay = (float)System.Math.Exp(-omega * deltaTime);
+            float drive = currentVelocity + omega * offset;
+            float output = current - offset + (offset + drive * deltaTime) * decay;
+            currentVelocity = (currentVelocity - omega * drive * deltaTime) * decay;
+            if (target - current > 0f == output > target)
             {
-                output = originalTarget;
-                currentVelocity = deltaTime > 0f ? (output - originalTarget) / deltaTime : 0f;
+                output = target;
+                currentVelocity = 0f;
             }
             return output;
         }
