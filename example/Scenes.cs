@@ -48,6 +48,9 @@ public static class Scenes
     {
         blankSprite = null;
         blankClip = null;
+        // The project's Physics2D setting: a walker's rays, which start inside its own collider, do
+        // not hit it (its mask holds its own layer).
+        Physics2D.queriesStartInColliders = false;
         EngineHost.RegisterScene("MainMenu", MainMenu);
         EngineHost.RegisterScene("LevelSelect", LevelSelect);
         EngineHost.RegisterScene("SolutionScene", SolutionScene);
@@ -338,9 +341,16 @@ public static class Scenes
         Prefab("Prefabs/BrickPart", "BrickPart", "Trigger", new Vector2(0.5f, 0.5f)).AddComponent<BrickPartController>();
         EngineHost.CreatePrefab("Prefabs/Explosion").AddComponent<ExplosionController>();
         Prefab("Prefabs/FireFlower", "FireFlower", "Ground", new Vector2(1, 1)).AddComponent<FireFlowerController>();
-        Prefab("Prefabs/Orange_Circle", "Enemy", "Trigger", new Vector2(0.5f, 0.5f)).AddComponent<OrangeCircleController>();
-        Prefab("Prefabs/Platform", "Platform", "Ground", new Vector2(2, 0.5f)).AddComponent<PlatformController>();
-        Prefab("Prefabs/Rocket", "Rocket", "Trigger", new Vector2(1, 1)).AddComponent<RocketController>();
+        GameObject circle = Prefab("Prefabs/Orange_Circle", "Enemy", "Trigger", new Vector2(0.5f, 0.5f));
+        circle.GetComponent<BoxCollider2D>().isTrigger = true;
+        circle.AddComponent<OrangeCircleController>();
+        // A spawned platform rises from its spawner (PlatformDeserializer sets a placed one's height).
+        Prefab("Prefabs/Platform", "Platform", "Ground", new Vector2(2, 0.5f)).AddComponent<PlatformController>()
+            .localWaypoints = new[] { Vector3.zero, new Vector3(0, 10, 0) };
+        GameObject rocketPrefab = Prefab("Prefabs/Rocket", "Rocket", "Trigger", new Vector2(1, 1));
+        RocketController rocket = rocketPrefab.AddComponent<RocketController>();
+        rocket.rocketTrail = rocketPrefab.AddComponent<ParticleSystem>();
+        rocket.launchSound = Clip();
 
         GameObject grabby = Prefab("Prefabs/Grabby", "Grabby", "Enemy", new Vector2(0.9f, 0.9f));
         grabby.AddComponent<Controller2D>().collisionMask = LayerMask.GetMask("Ground", "Enemy", "Player");
@@ -352,8 +362,8 @@ public static class Scenes
         Walker<ShellGoombaController>("Prefabs/ShellGoomba");
         Walker<SpikeGoombaController>("Prefabs/SpikeGoomba");
         Walker<PurpleMushroomController>("Prefabs/SA_1/PurpleMushroom");
-        Walker<RedMushroomController>("Prefabs/SA_1/RedMushroom", "RedMushroom");
-        Walker<StarController>("Prefabs/SA_1/Starman", "Starman");
+        Walker<RedMushroomController>("Prefabs/SA_1/RedMushroom").spawnSound = Clip();
+        Walker<StarController>("Prefabs/SA_1/Starman").spawnSound = Clip();
         RoundGoombaController goomba = Walker<RoundGoombaController>("Prefabs/SA_1/RoundGoomba");
         goomba.buddies = new GameObject[0];
         goomba.deathClip = goomba.spawnClip = Clip();

@@ -270,6 +270,19 @@ namespace UnityEngine
             if (!Object.IsNull(obj) && !pendingDestroy.Any(o => ReferenceEquals(o, obj))) pendingDestroy.Add(obj);
         }
 
+        // Destroy was called this frame on the component, its object or an ancestor.
+        internal static bool DestroyPending(Component c)
+        {
+            foreach (Object o in pendingDestroy)
+            {
+                if (ReferenceEquals(o, c)) return true;
+                if (o is GameObject g)
+                    for (Transform t = c.transform; (object)t != null; t = t.parentT)
+                        if (ReferenceEquals(t.gameObject, g)) return true;
+            }
+            return false;
+        }
+
         static void FlushDestroys()
         {
             while (pendingDestroy.Count > 0)

@@ -121,6 +121,9 @@ namespace UnityEngine
     {
         internal const int DefaultRaycastLayers = ~(1 << 2);
 
+        // Unity's project setting: whether a ray that starts inside a collider hits it (at distance 0).
+        public static bool queriesStartInColliders { get; set; } = true;
+
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance = Mathf.Infinity,
             int layerMask = DefaultRaycastLayers)
         {
@@ -186,7 +189,11 @@ namespace UnityEngine
                 if (miss || tEnter > tExit || tExit < 0f) continue;
                 float t = Math.Max(tEnter, 0f);
                 if (t > distance) continue;
-                if (tEnter < 0f) normal = -d;
+                if (tEnter < 0f)
+                {
+                    if (!queriesStartInColliders) continue;
+                    normal = -d;
+                }
                 hits.Add(new RaycastHit2D
                 {
                     collider = c, point = origin + d * t, normal = normal, distance = t,
@@ -200,7 +207,11 @@ namespace UnityEngine
         // The frame's physics: bodies move, then trigger enter/exit and collision enter messages.
         static Dictionary<long, (Collider2D a, Collider2D b, bool trigger)> contacts = new Dictionary<long, (Collider2D, Collider2D, bool)>();
 
-        internal static void Reset() => contacts.Clear();
+        internal static void Reset()
+        {
+            contacts.Clear();
+            queriesStartInColliders = true;
+        }
 
         internal static void Step()
         {
@@ -210,7 +221,9 @@ namespace UnityEngine
                     foreach (Component c in go.components.ToArray())
                         if (c is Rigidbody2D rb && !rb.destroyed) rb.Step(dt);
 
-            List<Collider2D> cols = Colliders(-1);
+            // Colliders destroyed this frame take no part: in Unity the next physics step comes after
+            // the end-of-frame destroys.
+            List<Collider2D> cols = Colliders(-1).FindAll(c => !EngineHost.DestroyPending(c));
             int n = cols.Count;
             var bounds = new Bounds[n];
             var body = new Rigidbody2D[n];
