@@ -193,29 +193,15 @@ namespace SA1
         }
 
         /// <summary>
-        /// Four parts, as GroundTileController throws them: from BrickPartPool when the scene has
-        /// one (skipped when it runs out), else made from the prefab.
+        /// Four parts from BrickPartPool, as GroundTileController throws them; skipped when the
+        /// pool runs out.
         /// </summary>
         void AddBrickParts()
         {
             int tileset = (UIGameSceneController.instance != null) ? UIGameSceneController.instance.tileset : 1;
-            Object prefab = null;
-            if (BrickPartPool.instance == null)
-            {
-                prefab = Resources.Load("Prefabs/BrickPart", typeof(GameObject));
-            }
-
             for (int i = 0; i < 4; i++)
             {
-                GameObject brickPart = null;
-                if (BrickPartPool.instance != null)
-                {
-                    brickPart = BrickPartPool.instance.GetInstance();
-                }
-                else if (prefab != null)
-                {
-                    brickPart = Instantiate(prefab, transform.position, Quaternion.identity) as GameObject;
-                }
+                GameObject brickPart = BrickPartPool.instance.GetInstance();
                 if (brickPart == null)
                 {
                     continue;
