@@ -116,8 +116,7 @@ namespace SA1
 
             Vector3 from = globalWaypoints[fromWaypoint];
             Vector3 to = globalWaypoints[toWaypoint];
-            Vector3 gap = to - from;
-            float distance = Mathf.Sqrt(gap.x * gap.x + gap.y * gap.y + gap.z * gap.z);
+            float distance = Vector3.Distance(from, to);
             percentBetweenWaypoints = (distance > 0) ? percentBetweenWaypoints + speed * Time.deltaTime / distance : 1f;
             percentBetweenWaypoints = Mathf.Min(percentBetweenWaypoints, 1f);
             Vector3 next = Vector3.Lerp(from, to, percentBetweenWaypoints);
