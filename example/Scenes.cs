@@ -200,7 +200,6 @@ public static class Scenes
         Controller2D controller = playerObject.AddComponent<Controller2D>();
         controller.collisionMask = ground;
         Player player = playerObject.AddComponent<Player>();
-        player.gravity = -25;
         player.deathSoundClip = player.jumpSoundClip = player.bounceSoundClip = Clip();
         player.superSprite = Blank();
         follow.target = playerObject.transform;
@@ -354,14 +353,18 @@ public static class Scenes
 
         GameObject grabby = Prefab("Prefabs/Grabby", "Grabby", "Enemy", new Vector2(0.9f, 0.9f));
         grabby.AddComponent<Controller2D>().collisionMask = LayerMask.GetMask("Ground", "Enemy", "Player");
-        grabby.AddComponent<Grabby>();
+        Grabby grabbyScript = grabby.AddComponent<Grabby>();
+        grabbyScript.spawnClip = grabbyScript.bounceSoundClip = Clip();
+        grabbyScript.throwSprite = grabbyScript.walkSprite = Blank();
         GameObject bear = Prefab("Prefabs/Pedro_Bear", "Enemy", "Enemy", new Vector2(1, 1));
         bear.AddComponent<Controller2D>().collisionMask = LayerMask.GetMask("Ground");
         bear.AddComponent<PedroBearController>();
 
-        Walker<ShellGoombaController>("Prefabs/ShellGoomba");
-        Walker<SpikeGoombaController>("Prefabs/SpikeGoomba");
-        Walker<PurpleMushroomController>("Prefabs/SA_1/PurpleMushroom");
+        ShellGoombaController shell = Walker<ShellGoombaController>("Prefabs/ShellGoomba");
+        shell.stompedByPlayerSound = shell.hitSollidObjectSound = shell.spawnClip = Clip();
+        shell.inShellSprite = Blank();
+        Walker<SpikeGoombaController>("Prefabs/SpikeGoomba").superSprite = Blank();
+        Walker<PurpleMushroomController>("Prefabs/SA_1/PurpleMushroom").spawnSound = Clip();
         Walker<RedMushroomController>("Prefabs/SA_1/RedMushroom").spawnSound = Clip();
         Walker<StarController>("Prefabs/SA_1/Starman").spawnSound = Clip();
         RoundGoombaController goomba = Walker<RoundGoombaController>("Prefabs/SA_1/RoundGoomba");

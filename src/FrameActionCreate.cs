@@ -50,8 +50,8 @@ public class FrameActionCreate: FrameAction
         spriteRenderer.flipX = this.flipX;
         spriteRenderer.flipY = this.flipY;
 
-        // Size applies only to Sliced sprites; other draw modes keep the renderer's default.
-        if (drawMode == SpriteDrawMode.Sliced)
+        // The recorder stores a size only for Tiled sprites; other draw modes keep the renderer's default.
+        if (drawMode == SpriteDrawMode.Tiled)
         {
             spriteRenderer.drawMode = this.drawMode;
             spriteRenderer.size = this.size;

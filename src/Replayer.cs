@@ -35,9 +35,7 @@ public class Replayer : MonoBehaviour
         }
         else
         {
-            // The last frame is never played in a full playback, since Update stops before
-            // endFrame.
-            endFrame = recording.frameCount - 1;
+            endFrame = recording.frameCount;
         }
         frameIndex = startFrame;
     }

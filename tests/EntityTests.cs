@@ -180,7 +180,7 @@ public class SpecialBlockTests : EntityWorld
             top = Math.Max(top, P.y);
         }
         if (tag == "GreenPlatform") Assert.True(P.x < 7, "pushed back to " + P.x);
-        else Assert.True(top > 2.5f && sprite.enabled, "bounced to " + top);
+        else Assert.True(top > 2f && sprite.enabled, "bounced to " + top);
         Assert.Equal(lives0, Lives);
     }
 

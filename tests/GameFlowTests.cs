@@ -109,6 +109,7 @@ public class GameFlowTests : World
         SaveSlot slot1 = GameState.instance.gameData.saveSlots[1];
         Assert.True(slot1.inUse);
         Assert.Equal(4, slot1.level);
+        Assert.Equal("3-1", slot1.LevelDescription());
         Assert.False(GameState.instance.gameData.saveSlots[0].inUse);
 
         // A file holding any other type is refused.
@@ -119,6 +120,9 @@ public class GameFlowTests : World
 #pragma warning restore SYSLIB0011
         }
         Assert.Throws<SerializationException>(() => GameState.instance.LoadSaveData());
+        // the refused file is closed: the next save writes over it
+        GameState.instance.SaveData();
+        Assert.Equal(4, Saved().saveSlots[1].level);
     }
 
     // ---- Job 2: main menu

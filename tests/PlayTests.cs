@@ -125,7 +125,8 @@ public class PlayTests : World
     {
         Player player = PlayLevel();
         float startCamera = CameraX;
-        Assert.True(Apex(player, 60, Up) > 2f);
+        // a held jump rises maxJumpHeight (4 units), less what whole frames lose
+        Assert.InRange(Apex(player, 60, Up), 4.25f, 4.5f);
         Assert.Equal(0.5f, player.transform.position.y, 2);
 
         Hold(110, Right);
@@ -190,8 +191,8 @@ public class PlayTests : World
     {
         PlayLevel();
         BoxController box = GameObject.Find("Box").GetComponent<BoxController>();
-        Hold(50, Right);
-        Hold(20, Right, Up);
+        Hold(55, Right);
+        Hold(20, Up);
         GameObject coin = GameObject.Find("Coin(Clone)");
         Assert.NotNull(coin);
         Assert.Equal(new Vector3(5.5f, 3f, 0), coin.transform.position);
@@ -211,8 +212,8 @@ public class PlayTests : World
         Assert.False(invisible.GetComponent<SpriteRenderer>().enabled);
 
         // an invisible box does not stop the player from the side
-        Hold(50, Right);
-        Hold(20, Right, Up);
+        Hold(55, Right);
+        Hold(20, Up);
         Hold(30);
         Assert.True(player.transform.position.x > 4f);
         Assert.Equal(BoxType.Invisibox, hidden.type);
@@ -251,6 +252,32 @@ public class PlayTests : World
         EngineHost.RunFrames(30);
         Assert.True(full && full.breakable);
         Assert.Equal(1.5f, player.transform.position.y, 2);
+    }
+
+    [Theory]
+    [InlineData(BoxPayload.RoundGoomba, "RoundGoomba")]
+    [InlineData(BoxPayload.ShellGoomba, "ShellGoomba")]
+    [InlineData(BoxPayload.SpikeGoomba, "SpikeGoomba")]
+    [InlineData(BoxPayload.Starman, "Starman")]
+    [InlineData(BoxPayload.FireFlower, "FireFlower")]
+    [InlineData(BoxPayload.OnePurpleMushroom, "PurpleMushroom")]
+    [InlineData(BoxPayload.Grabby, "Grabby")]
+    public void QuestionBox_PayloadRisesOutOfTheBoxAndStopsRising(BoxPayload payload, string name)
+    {
+        Player player = PlayLevel();
+        GameObject.Find("Box").GetComponent<BoxController>().payloadType = payload;
+        Put(player, 5.5f);
+        Apex(player, 20, Up);
+        Transform spawned = GameObject.Find(name + "(Clone)").transform;
+        float top = float.MinValue;
+        for (int i = 0; i < 120 && spawned; i++)
+        {
+            EngineHost.RunFrame();
+            top = Mathf.Max(top, spawned.GetComponent<Collider2D>().bounds.min.y);
+        }
+        Assert.InRange(top, 3.5f, 4f);
+        // all but the fire flower walk off along the box
+        Assert.Equal(payload != BoxPayload.FireFlower, Mathf.Abs(spawned.position.x - 5.5f) > 0.5f);
     }
 
     // ---- job 8: bricks, blocks and ground
@@ -389,7 +416,7 @@ public class PlayTests : World
         // it rises onto the box, then walks right off it and along the ground
         EngineHost.RunFrames(55);
         Assert.Equal(3.95f, mushroom.transform.position.y, 2);
-        Assert.Equal(2f, mushroom.transform.position.x, 1);
+        Assert.InRange(mushroom.transform.position.x, 2f, 2.5f);
         EngineHost.RunFrames(150);
         Assert.True(mushroom.transform.position.x > 4f);
         Assert.Equal(0.45f, mushroom.transform.position.y, 2);

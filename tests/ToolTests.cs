@@ -71,8 +71,11 @@ public class ReplayToolTests : ToolWorld
     public void ReplayerAppliesEveryFrameActionAndSetsUpTheCamera()
     {
         Sprite other = NewSprite();
+        FrameActionCreate tiled = Create(1, new Vector3(2, 1, 0));
+        tiled.drawMode = SpriteDrawMode.Tiled;
+        tiled.size = new Vector2(4, 1);
         Replay(Record(
-            new FrameAction[] { Create(1, new Vector3(2, 1, 0)), CameraOn(1) },
+            new FrameAction[] { tiled, CameraOn(1) },
             new FrameAction[] { Move(1, 3) },
             new FrameAction[] { Act<FrameActionScale>(a => { a.id = 1; a.scale = new Vector3(2, 2, 1); }) },
             new FrameAction[] { Act<FrameActionRotate>(a => { a.id = 1; a.rot = Quaternion.Euler(0, 0, 90); }) },
@@ -91,7 +94,8 @@ public class ReplayToolTests : ToolWorld
 
         GameObject sprite = Find("1");
         SpriteRenderer renderer = sprite.GetComponent<SpriteRenderer>();
-        Near(new Vector3(3, 1, 0), sprite.transform.position);     // the last frame is not played
+        Near(new Vector3(99, 1, 0), sprite.transform.position);    // the last frame plays too
+        Assert.Equal(new Vector2(4, 1), renderer.size);
         Near(new Vector3(2, 2, 1), sprite.transform.localScale);
         Near(Vector3.up, sprite.transform.rotation * Vector3.right);
         Assert.True(renderer.flipX);
@@ -214,7 +218,7 @@ public class LevelDataToolTests : ToolWorld
         yield return Row(typeof(PortalController), at, null,
             c => Assert.Equal(PortalType.EndLevel, ((PortalController)c).type), V(1));
         yield return Row(typeof(SpikesController), at, null,
-            c => Assert.Equal(45f, ((SpikesController)c).angle), V(0), V(45));
+            c => Near(new Vector3(0, 1, 0), c.transform.rotation * new Vector3(1, 1, 0).normalized), V(0), V(45));
         yield return Row(typeof(PlatformDeserializer), at, c => c.gameObject.AddComponent<PlatformController>(),
             c => Near(new Vector3(0, 5, 0), c.GetComponent<PlatformController>().localWaypoints[1]), V(250));
         yield return Row(typeof(DecorationController), at, c =>

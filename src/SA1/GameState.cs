@@ -111,8 +111,14 @@ namespace SA1
                 // other type in the file throws.
                 bf.Binder = new SaveDataBinder();
 
-                gameData = (GameData)bf.Deserialize(file);
-                file.Close();
+                try
+                {
+                    gameData = (GameData)bf.Deserialize(file);
+                }
+                finally
+                {
+                    file.Close();
+                }
             }
             else
             {
@@ -524,6 +530,18 @@ namespace SA1
                 case 3:
                     return "2-2";
                 case 4:
+                    return "3-1";
+                case 5:
+                    return "3-2";
+                case 6:
+                    return "4-1";
+                case 7:
+                    return "4-2";
+                case 8:
+                    return "5-1";
+                case 9:
+                    return "5-2";
+                case 10:
                     return "Complete!";
             }
 

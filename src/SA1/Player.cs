@@ -159,13 +159,10 @@ namespace SA1
 
             spriteRenderer  = GetComponent<SpriteRenderer>();
 
-            // maxJumpVelocity is |gravity| * timeToJumpApex, so maxJumpHeight is never read; with
-            // gravity -10 and 0.4 s it gives 4 units per second, which reaches about 0.8 units
-            // before gravity stops it.
+            // Gravity comes from the max jump height and the time to reach it: h = g * t^2 / 2.
+            gravity = -( 2 * maxJumpHeight ) / ( timeToJumpApex * timeToJumpApex );
             maxJumpVelocity = Mathf.Abs(gravity ) * timeToJumpApex;
-            // From v^2 = 2gh: with gravity -10 and minJumpHeight 1 this is sqrt(20), about 4.47,
-            // which is above the 4.0 max jump velocity at the defaults, so releasing UP then never
-            // shortens a jump.
+            // From v^2 = 2gh.
             minJumpVelocity = Mathf.Sqrt( 2 * Mathf.Abs( gravity ) * minJumpHeight );
 
             followScript = Camera.main.GetComponent<FollowTarget>( );

@@ -231,12 +231,6 @@ namespace SA1 {
 					Invoke("EnableHorizontalMovement", 0.07f);
 					return false;
 				} else if(spawnBoxCollider != null && hit.collider == spawnBoxCollider) {
-					// Rise distance example: own height 1 and box height 1 give 0.5 + 0.5 - 0.3 =
-					// 0.7 units, which takes 0.7 s at spawnSpeed 1.
-					float spawnDistance = GetComponent<BoxCollider2D>().size.y/2 + spawnBoxCollider.GetComponent<BoxCollider2D>().size.y/2 - 0.3f;
-					float spawnTime = spawnDistance/spawnSpeed;
-					Invoke("FinishedSpawning", spawnTime);
-					Invoke("EnableHorizontalMovement", spawnTime);
 					return false;
 				}
 			} else if(hit.collider.CompareTag("Grabby")) {
@@ -283,6 +277,12 @@ namespace SA1 {
 			GetComponent<SpriteRenderer>().sortingLayerName = "Entities";
 			spawnBoxCollider = box.GetComponent<BoxCollider2D>();
 			SFXPlayer.Play(spawnClip);
+			// Rise distance example: own height 1 and box height 1 give 0.5 + 0.5 - 0.3 =
+			// 0.7 units, which takes 0.7 s at spawnSpeed 1, and 0.1 s more to clear the box.
+			float spawnDistance = GetComponent<BoxCollider2D>().size.y/2 + spawnBoxCollider.GetComponent<BoxCollider2D>().size.y/2 - 0.3f;
+			float spawnTime = spawnDistance/spawnSpeed + 0.1f;
+			Invoke("FinishedSpawning", spawnTime);
+			Invoke("EnableHorizontalMovement", spawnTime);
 		}
 		
 		public void Deserialize(List<object> serializedData) {

@@ -41,8 +41,8 @@ namespace SA1
             transform.position = new Vector3(x / 50f, y / 50f, 0);
 
             List<object> angleData = serializedData[4] as List<object>;
-            // Angle is read from slot 4 of the level data but not applied to the transform here.
             angle = (float)Convert.ToDouble(angleData[1]);
+            transform.rotation = Quaternion.Euler(0, 0, angle);
         }
     }
 }
