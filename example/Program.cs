@@ -13,6 +13,8 @@ public static class Program
     public static void Main(string[] args)
     {
         Application.persistentDataPath = args.Length > 0 ? args[0] : System.IO.Directory.GetCurrentDirectory();
+        // Unity's persistentDataPath always exists.
+        System.IO.Directory.CreateDirectory(Application.persistentDataPath);
         EngineHost.quiet = true;
         Scenes.RegisterAll();
         EngineHost.LoadScene("MainMenu");
@@ -54,25 +56,26 @@ public static class Program
     }
 
     /// <summary>
-    /// Does what a UI button's onClick does: calls the method on the named object, unless the button
-    /// is off or the scene's touches are not enabled yet.
+    /// Does what a UI button's onClick does: calls the method on the named object, its children or
+    /// its parents (where a button's target is), unless the button is off or the scene's touches are
+    /// not enabled yet. False when nothing answers.
     /// </summary>
-    static void Press(string objectName, string methodName, string argument)
+    public static bool Press(string objectName, string methodName, object argument = null)
     {
         GameObject target = GameObject.Find(objectName);
         if (target == null)
         {
             Console.WriteLine("no object " + objectName);
-            return;
+            return false;
         }
         Button button = target.GetComponent<Button>();
         GraphicRaycaster raycaster = UnityEngine.Object.FindObjectOfType<GraphicRaycaster>();
         if ((button != null && (!button.enabled || !button.interactable)) || (raycaster != null && !raycaster.enabled))
         {
             Console.WriteLine("the button does not answer");
-            return;
+            return false;
         }
-        foreach (MonoBehaviour script in target.GetComponentsInChildren<MonoBehaviour>())
+        foreach (MonoBehaviour script in target.GetComponentsInChildren<MonoBehaviour>().Concat(target.GetComponentsInParent<MonoBehaviour>()))
         {
             MethodInfo method = script.GetType().GetMethod(methodName);
             if (method != null)
@@ -81,10 +84,11 @@ public static class Program
                 object[] values = parameters.Length == 0 ? null
                     : new object[] { Convert.ChangeType(argument, parameters[0].ParameterType) };
                 method.Invoke(script, values);
-                return;
+                return true;
             }
         }
         Console.WriteLine("no method " + methodName + " on " + objectName);
+        return false;
     }
 
     /// <summary>

@@ -6,6 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
 using SA1;
+using AppodealAds.Unity.Api;
 
 public static class Scenes
 {
@@ -51,6 +52,8 @@ public static class Scenes
         // The project's Physics2D setting: a walker's rays, which start inside its own collider, do
         // not hit it (its mask holds its own layer).
         Physics2D.queriesStartInColliders = false;
+        // The ad network's setting: a finished hint video grants one reward, the others none.
+        Appodeal.rewardAmounts["REWARDED_HINT"] = 1;
         EngineHost.RegisterScene("MainMenu", MainMenu);
         EngineHost.RegisterScene("LevelSelect", LevelSelect);
         EngineHost.RegisterScene("SolutionScene", SolutionScene);

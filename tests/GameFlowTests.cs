@@ -23,21 +23,12 @@ public class GameFlowTests : World
     static string Active => SceneManager.GetActiveScene().name;
     static UIGameSceneController UI => UIGameSceneController.instance;
 
-    /// <summary>What a UI button's onClick does (as Program.Press): false when it does not answer.</summary>
+    /// <summary>Presses a UI button as the start does, then runs a frame: false when it does not answer.</summary>
     static bool Press(string objectName, string method, object argument = null)
     {
-        GameObject target = GameObject.Find(objectName);
-        Assert.NotNull(target);
-        Button button = target.GetComponent<Button>();
-        GraphicRaycaster raycaster = UnityEngine.Object.FindObjectOfType<GraphicRaycaster>();
-        if ((button != null && (!button.enabled || !button.interactable)) || (raycaster != null && !raycaster.enabled))
-        {
-            return false;
-        }
-        MonoBehaviour script = target.GetComponentsInChildren<MonoBehaviour>().First(s => s.GetType().GetMethod(method) != null);
-        script.GetType().GetMethod(method).Invoke(script, argument == null ? null : new[] { argument });
+        bool answered = Program.Press(objectName, method, argument);
         EngineHost.RunFrame();
-        return true;
+        return answered;
     }
 
     /// <summary>Loads a scene and runs the frame that starts it.</summary>
@@ -365,7 +356,7 @@ public class GameFlowTests : World
         Assert.True(UI.hintText.gameObject.activeSelf);
         Assert.False(UI.rewardedAdCountdownText.gameObject.activeSelf);
 
-        Assert.True(Press("UI", "ShowRewardedAd"));
+        Assert.True(Press("HintButton", "ShowRewardedAd"));
         Assert.Equal("SolutionScene", Active);
         EngineHost.RunFrames(10);
         Assert.False(Layer("LoadingPanel").activeSelf);
@@ -385,8 +376,19 @@ public class GameFlowTests : World
         // Back in the level the next death shows the countdown instead of the hint.
         DieInGap(UnityEngine.Object.FindObjectOfType<Player>());
         Assert.True(UI.rewardedAdCountdownText.gameObject.activeSelf);
-        Assert.False(UI.hintButton.interactable);
+        Assert.False(Press("HintButton", "ShowRewardedAd"));
         Assert.Matches(@"^1:5\d$", UI.rewardedAdCountdownText.text);
+    }
+
+    [Fact]
+    public void Hint_EndOfLevelVideoLeavesTheHintOpen()
+    {
+        PlayLevel();
+        GameState.instance.RunNextLevel();
+        EngineHost.RunFrame();
+        Assert.Equal("Level_1_2", Active);
+        DieInGap(UnityEngine.Object.FindObjectOfType<Player>());
+        Assert.True(UI.hintButton.interactable);
     }
 
     [Fact]

@@ -1,8 +1,8 @@
 // Stand-in for the Appodeal ad SDK (AppodealAds.Unity.Api.Appodeal). No ad service is reached:
-// it keeps the settings and listeners it is given; after initialize each requested type that is
-// set to auto-cache counts as loaded; show of a loaded type reports it shown (and, for a rewarded
-// video, finished with amount 1), then closed, and uses it up. Set noFill to say the network has
-// no ads to fill.
+// it keeps the listeners it is given; after initialize each requested type that is set to
+// auto-cache counts as loaded; show of a loaded type reports it shown (and, for a rewarded video,
+// finished with the amount rewardAmounts sets for its placement, else 0), then closed, and uses it
+// up. Set noFill to say the network has no ads to fill.
 using System;
 using System.Collections.Generic;
 using AppodealAds.Unity.Common;
@@ -21,6 +21,9 @@ namespace AppodealAds.Unity.Api
         /// <summary>When true the network has no ads: nothing loads and isLoaded is false.</summary>
         public static bool noFill;
 
+        /// <summary>The reward a finished video grants, per placement, as the network sets it.</summary>
+        public static readonly Dictionary<string, double> rewardAmounts = new Dictionary<string, double>();
+
         // The three kinds of ad and the type bits that name each.
         private const int Interstitial = 0, Banner = 1, Rewarded = 2;
         private static readonly int[] kindMask = { INTERSTITIAL, BANNER | BANNER_BOTTOM, REWARDED_VIDEO };
@@ -28,7 +31,6 @@ namespace AppodealAds.Unity.Api
         private static readonly bool[] autoCache = new bool[3];
         private static readonly bool[] requested = new bool[3];
         private static readonly bool[] loaded = new bool[3];
-        private static readonly Dictionary<string, object> settings = new Dictionary<string, object>();
         private static LogLevel logLevel = LogLevel.None;
         private static IInterstitialAdListener interstitialListener;
         private static IBannerAdListener bannerListener;
@@ -36,7 +38,6 @@ namespace AppodealAds.Unity.Api
 
         public static void initialize(string appKey, int adTypes)
         {
-            settings["appKey"] = appKey;
             for (int kind = 0; kind < 3; kind++)
             {
                 requested[kind] = (adTypes & kindMask[kind]) != 0;
@@ -86,7 +87,8 @@ namespace AppodealAds.Unity.Api
                 else if (rewardedVideoListener != null)
                 {
                     rewardedVideoListener.onRewardedVideoShown();
-                    rewardedVideoListener.onRewardedVideoFinished(1, "reward");
+                    rewardAmounts.TryGetValue(placement, out double amount);
+                    rewardedVideoListener.onRewardedVideoFinished(amount, "reward");
                     rewardedVideoListener.onRewardedVideoClosed(true);
                 }
                 if (autoCache[kind])
@@ -110,16 +112,16 @@ namespace AppodealAds.Unity.Api
 
         public static void onResume() { }
 
-        public static void setSmartBanners(bool value) { settings["smartBanners"] = value; }
-        public static void setBannerBackground(bool value) { settings["bannerBackground"] = value; }
-        public static void setBannerAnimation(bool value) { settings["bannerAnimation"] = value; }
-        public static void setTabletBanners(bool value) { settings["tabletBanners"] = value; }
-        public static void setTesting(bool value) { settings["testing"] = value; }
+        public static void setSmartBanners(bool value) { }
+        public static void setBannerBackground(bool value) { }
+        public static void setBannerAnimation(bool value) { }
+        public static void setTabletBanners(bool value) { }
+        public static void setTesting(bool value) { }
         public static void setLogLevel(LogLevel level) { logLevel = level; }
-        public static void setChildDirectedTreatment(bool value) { settings["childDirectedTreatment"] = value; }
-        public static void disableLocationPermissionCheck() { settings["locationPermissionCheck"] = false; }
-        public static void disableWriteExternalStoragePermissionCheck() { settings["writeExternalStoragePermissionCheck"] = false; }
-        public static void muteVideosIfCallsMuted(bool value) { settings["muteVideosIfCallsMuted"] = value; }
+        public static void setChildDirectedTreatment(bool value) { }
+        public static void disableLocationPermissionCheck() { }
+        public static void disableWriteExternalStoragePermissionCheck() { }
+        public static void muteVideosIfCallsMuted(bool value) { }
 
         public static void setInterstitialCallbacks(IInterstitialAdListener listener) { interstitialListener = listener; }
         public static void setBannerCallbacks(IBannerAdListener listener) { bannerListener = listener; }

@@ -143,6 +143,15 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        // This object's components of type T, then its parents', up to the root.
+        public T[] GetComponentsInParent<T>()
+        {
+            var found = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent)
+                foreach (Component c in t.gameObject.components) if (c is T x) found.Add(x);
+            return found.ToArray();
+        }
+
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
         public Component AddComponent(Type componentType)
