@@ -30,7 +30,7 @@ public class Controller2D : RaycastController {
                 director = GetComponent<ICollisionDirector>();
 	}
 
-        public void Move(Vector3 velocity, bool standingOnPlatform)
+        public void Move(Vector3 velocity, bool standingOnPlatform = false)
         {
             Move(velocity, Vector2.zero, standingOnPlatform);
         }

@@ -81,6 +81,13 @@ public class PlayTests : World
         return tile;
     }
 
+    static GameObject Brick(float x, float y)
+    {
+        GameObject brick = Solid("Brick", x, y, 1, 1, "Brick");
+        brick.AddComponent<BrickController>().breakSound = Scenes.Clip();
+        return brick;
+    }
+
     static RedMushroomController Mushroom(float x, int direction)
     {
         Object prefab = Resources.Load("Prefabs/SA_1/RedMushroom", typeof(GameObject));
@@ -286,8 +293,8 @@ public class PlayTests : World
     public void Brick_BreaksOnTouchIntoPooledParts()
     {
         Player player = PlayLevel();
-        GameObject brick = Solid("Brick", 4.5f, 0.5f, 1, 1, "Brick");
-        brick.AddComponent<BrickController>().breaksOnTouch = true;
+        GameObject brick = Brick(4.5f, 0.5f);
+        brick.GetComponent<BrickController>().breaksOnTouch = true;
         EngineHost.SetKeys(Right);
         RunUntilGone(brick);
         Assert.False(brick);
@@ -306,8 +313,7 @@ public class PlayTests : World
     public void Bricks_BumpFromBelow_FallingBricksKillAndBreak_SpikedBlockKills()
     {
         Player player = PlayLevel();
-        GameObject bumped = Solid("Brick", 3.5f, 3, 1, 1, "Brick");
-        bumped.AddComponent<BrickController>();
+        GameObject bumped = Brick(3.5f, 3);
         Put(player, 3.5f);
         EngineHost.SetKeys(Up);
         float high = 0;
@@ -322,8 +328,7 @@ public class PlayTests : World
         Assert.Equal(3f, bumped.transform.position.y, 3);
 
         // made to fall, one brick breaks on the ground and the other kills the player below
-        GameObject onGround = Solid("Brick", 9.5f, 4, 1, 1, "Brick");
-        onGround.AddComponent<BrickController>();
+        GameObject onGround = Brick(9.5f, 4);
         ScriptZone(3.5f, 1, "SA1.MakeBricksFall", onGround, bumped);
         EngineHost.RunFrames(20);
         Assert.True(onGround.transform.position.y < 3.5f);
@@ -441,8 +446,7 @@ public class PlayTests : World
         Player player = PlayLevel();
         RoundGoombaController goomba = Object.FindObjectOfType<RoundGoombaController>();
         goomba.superSprite = Big();
-        GameObject brick = Solid("Brick", 29, 1.5f, 1, 1, "Brick");
-        brick.AddComponent<BrickController>();
+        GameObject brick = Brick(29, 1.5f);
         RedMushroomController mushroom = Mushroom(32, -1);
         RunUntilGone(mushroom, 150);
         Assert.False(mushroom);

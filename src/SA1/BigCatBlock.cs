@@ -28,7 +28,7 @@ namespace SA1{
             }
             // Gravity accumulates so the fall speeds up from the initial -5 units per second.
             velocity.y += Time.deltaTime * gravity;
-            controller.Move(velocity * Time.deltaTime, false);
+            controller.Move(velocity * Time.deltaTime);
         }
 
         public void OnControllerCollision(RaycastHit2D hit){

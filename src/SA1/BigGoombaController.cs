@@ -50,7 +50,7 @@ namespace SA1{
                 }
             }
 
-            controller.Move(velocity * Time.deltaTime, false);
+            controller.Move(velocity * Time.deltaTime);
         }
 
         void OnCollisionEnter2D(Collision2D other){

@@ -57,11 +57,8 @@ namespace SA1
             velocityY += gravity * Time.deltaTime;
             transform.position += new Vector3(0f, velocityY * Time.deltaTime, 0f);
 
-            // A brick that falls into a pit is gone once below the camera's view (the level
-            // floor, y = 0, without a camera).
-            Camera cam = Camera.main;
-            float bottom = (cam != null) ? cam.transform.position.y - cam.orthographicSize : 0f;
-            if (brickCollider.bounds.max.y < bottom)
+            // A brick that falls into a pit is gone once below the camera's view.
+            if (brickCollider.bounds.max.y < Camera.main.transform.position.y - Camera.main.orthographicSize)
             {
                 Destroy(gameObject);
             }
@@ -131,11 +128,7 @@ namespace SA1
             }
             else if (falling)
             {
-                Player player = playerCollider.GetComponent<Player>();
-                if (player != null)
-                {
-                    player.Die();
-                }
+                playerCollider.GetComponent<Player>().Die();
             }
         }
 
@@ -183,10 +176,7 @@ namespace SA1
             }
             exploded = true;
 
-            if (breakSound != null)
-            {
-                SFXPlayer.Play(breakSound, 1f);
-            }
+            SFXPlayer.Play(breakSound, 1f);
 
             AddBrickParts();
             Destroy(gameObject);
@@ -198,7 +188,6 @@ namespace SA1
         /// </summary>
         void AddBrickParts()
         {
-            int tileset = (UIGameSceneController.instance != null) ? UIGameSceneController.instance.tileset : 1;
             for (int i = 0; i < 4; i++)
             {
                 GameObject brickPart = BrickPartPool.instance.GetInstance();
@@ -213,7 +202,7 @@ namespace SA1
                 float hDir = Mathf.Sign(Random.Range(-1f, 1f));
                 BrickPartController part = brickPart.GetComponent<BrickPartController>();
                 part.velocity = new Vector2(hDir * v1, v2);
-                part.tileset = tileset;
+                part.tileset = UIGameSceneController.instance.tileset;
             }
         }
 

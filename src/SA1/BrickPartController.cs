@@ -21,29 +21,16 @@ namespace SA1
         // Set by BrickPartPool; not public, so Instantiate does not copy it to a clone.
         internal bool pooled;
 
-        private SpriteRenderer spriteRenderer;
-
         void Update()
         {
             // The spawner sets tileset after handing the part out, so the sprite is picked here.
-            if (spriteRenderer == null)
-            {
-                spriteRenderer = GetComponent<SpriteRenderer>();
-            }
-            Sprite sprite = (tileset == 1) ? tile : tile2;
-            if (spriteRenderer != null && sprite != null)
-            {
-                spriteRenderer.sprite = sprite;
-            }
+            GetComponent<SpriteRenderer>().sprite = (tileset == 1) ? tile : tile2;
 
             velocity.y += gravity * Time.deltaTime;
             transform.position += (Vector3)(velocity * Time.deltaTime);
 
-            // Without a camera the level floor, y = 0, is the bottom of the view.
-            Camera cam = Camera.main;
-            float bottom = (cam != null) ? cam.transform.position.y - cam.orthographicSize : 0f;
             // One unit of margin so the whole sprite is out of sight.
-            if (transform.position.y < bottom - 1f)
+            if (transform.position.y < Camera.main.transform.position.y - Camera.main.orthographicSize - 1f)
             {
                 Leave();
             }

@@ -20,11 +20,6 @@ namespace SA1
             instance = this;
 
             GameObject prefab = Resources.Load("Prefabs/BrickPart", typeof(GameObject)) as GameObject;
-            if (prefab == null)
-            {
-                Debug.LogWarning("Prefabs/BrickPart not found, the brick part pool stays empty");
-                return;
-            }
 
             for (int i = 0; i < size; i++)
             {

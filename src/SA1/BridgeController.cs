@@ -48,10 +48,7 @@ namespace SA1
                 }
             }
 
-            // Without a camera the level floor, y = 0, is the bottom of the view.
-            Camera cam = Camera.main;
-            float bottom = (cam != null) ? cam.transform.position.y - cam.orthographicSize : 0f;
-            if (top < bottom)
+            if (top < Camera.main.transform.position.y - Camera.main.orthographicSize)
             {
                 Destroy(gameObject);
             }

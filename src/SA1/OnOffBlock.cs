@@ -46,12 +46,7 @@ namespace SA1
 
         void ShowState()
         {
-            SpriteRenderer spriteRenderer = GetComponent<SpriteRenderer>();
-            Sprite sprite = on ? onSprite : offSprite;
-            if (spriteRenderer != null && sprite != null)
-            {
-                spriteRenderer.sprite = sprite;
-            }
+            GetComponent<SpriteRenderer>().sprite = on ? onSprite : offSprite;
         }
     }
 }

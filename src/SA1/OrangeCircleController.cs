@@ -17,11 +17,8 @@ namespace SA1
             velocity.y += gravity * Time.deltaTime;
             transform.position += (Vector3)(velocity * Time.deltaTime);
 
-            // The spawner may sit below the view, so only a falling circle leaves. Without a
-            // camera the level floor, y = 0, is the bottom of the view.
-            Camera cam = Camera.main;
-            float bottom = (cam != null) ? cam.transform.position.y - cam.orthographicSize : 0f;
-            if (velocity.y < 0 && transform.position.y < bottom - 1f)
+            // The spawner may sit below the view, so only a falling circle leaves.
+            if (velocity.y < 0 && transform.position.y < Camera.main.transform.position.y - Camera.main.orthographicSize - 1f)
             {
                 Destroy(gameObject);
             }

@@ -32,11 +32,7 @@ namespace SA1
             // A platform placed from level data has no spawner to hand it the player.
             if (player == null)
             {
-                GameObject playerObject = GameObject.FindGameObjectWithTag("Player");
-                if (playerObject != null)
-                {
-                    player = playerObject.transform;
-                }
+                player = GameObject.FindGameObjectWithTag("Player").transform;
             }
 
             if (spawner != null)
@@ -73,19 +69,10 @@ namespace SA1
 
             if (carrying)
             {
-                Player p = player.GetComponent<Player>();
                 // Skipped while something else, such as a pipe, moves the player.
-                if (p == null || !p.dontCallMoveOnController)
+                if (!player.GetComponent<Player>().dontCallMoveOnController)
                 {
-                    Controller2D controller = player.GetComponent<Controller2D>();
-                    if (controller != null)
-                    {
-                        controller.Move(move, true);
-                    }
-                    else
-                    {
-                        player.position += move;
-                    }
+                    player.GetComponent<Controller2D>().Move(move, true);
                 }
 
                 if (spawner != null)
@@ -141,20 +128,8 @@ namespace SA1
         /// </summary>
         bool PlayerOnTop()
         {
-            if (player == null)
-            {
-                return false;
-            }
-
-            Collider2D playerCollider = player.GetComponent<Collider2D>();
-            Collider2D platformCollider = GetComponent<Collider2D>();
-            if (playerCollider == null || platformCollider == null)
-            {
-                return false;
-            }
-
-            Bounds feet = playerCollider.bounds;
-            Bounds top = platformCollider.bounds;
+            Bounds feet = player.GetComponent<Collider2D>().bounds;
+            Bounds top = GetComponent<Collider2D>().bounds;
             return feet.max.x > top.min.x && feet.min.x < top.max.x && Mathf.Abs(feet.min.y - top.max.y) < 0.05f;
         }
     }

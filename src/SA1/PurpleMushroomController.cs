@@ -84,11 +84,11 @@ namespace SA1
             if (this.spawnBoxCollider != null)
             {
                 if (!dontMove)
-                    controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime, false);
+                    controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime);
             } else {
                 // Move Character
                 if (!dontMove)
-                    controller.Move(velocity * Time.deltaTime, false);
+                    controller.Move(velocity * Time.deltaTime);
             }
 
             // Falling below y = -5 removes the mushroom.

@@ -100,11 +100,11 @@ namespace SA1
             // gravity and direction.
             if (spawnBoxCollider != null)
             {
-                controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime, false);
+                controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime);
             }
             else
             {
-                controller.Move(velocity * Time.deltaTime, false);
+                controller.Move(velocity * Time.deltaTime);
             }
         }
 

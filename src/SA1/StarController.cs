@@ -43,11 +43,11 @@ namespace SA1
             velocity.x = speed * direction;
             if (spawnBoxCollider != null)
             {
-                controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime, false);
+                controller.Move(new Vector2(0, spawnSpeed) * Time.deltaTime);
             }
             else
             {
-                controller.Move(velocity * Time.deltaTime, false);
+                controller.Move(velocity * Time.deltaTime);
             }
 
             // Removed once it falls below y = -5.

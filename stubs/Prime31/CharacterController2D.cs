@@ -13,8 +13,6 @@ namespace Prime31
         public event Action<Collider2D> onTriggerEnterEvent;
         public event Action<Collider2D> onTriggerExitEvent;
 
-        /// <summary>Layers that stop the body; all of them by default.</summary>
-        public LayerMask platformMask = -1;
         /// <summary>Lets the body fall through colliders tagged "OneWayGround" for one move.</summary>
         public bool ignoreOneWayPlatformsThisFrame;
         /// <summary>The last move over its time.</summary>
@@ -97,7 +95,7 @@ namespace Prime31
         // starts inside, and one-way ground only from above.
         private bool Cast(Vector2 origin, Vector2 direction, float length, bool down, out RaycastHit2D nearest)
         {
-            foreach (RaycastHit2D candidate in Physics2D.RaycastAll(origin, direction, length, platformMask))
+            foreach (RaycastHit2D candidate in Physics2D.RaycastAll(origin, direction, length, -1))
             {
                 if (candidate.distance == 0f || candidate.collider.isTrigger || candidate.collider.gameObject == gameObject)
                     continue;

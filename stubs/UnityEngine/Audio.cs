@@ -21,13 +21,11 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public bool mute { get; set; }
         public float volume { get; set; } = 1f;
-        public bool loop { get; set; }
 
-        // Playing from Play() until Stop() or, unless looping, until the clip's length has passed.
-        public bool isPlaying => playing && clip != null && (loop || Time.realtimeNow - startedAt < clip.length);
+        // Playing from Play() until the clip's length has passed.
+        public bool isPlaying => playing && clip != null && Time.realtimeNow - startedAt < clip.length;
 
         public void Play() { playing = true; startedAt = Time.realtimeNow; }
-        public void Stop() => playing = false;
         public void PlayOneShot(AudioClip clip) { }
     }
 
@@ -68,7 +66,6 @@ namespace UnityEngine
 
         public EmissionModule emission => new EmissionModule { system = this };
         public void Play() => playing = true;
-        public void Stop() => playing = false;
         public void Simulate(float t) { }
     }
 }

@@ -162,8 +162,7 @@ namespace UnityEngine
                 return null;
             }
             foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (t != null && (object)GetComponent(t) == null) AddComponent(t);
+                if ((object)GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 
             if (typeof(Transform).IsAssignableFrom(componentType))
             {

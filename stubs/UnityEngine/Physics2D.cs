@@ -80,7 +80,6 @@ namespace UnityEngine
 
         public Vector2 velocity { get; set; }
         public bool isKinematic { get; set; }
-        public float gravityScale { get; set; } = 1f;
 
         // ForceMode2D.Force: applied over the next physics step.
         public void AddForce(Vector2 force) => this.force += force;
@@ -91,7 +90,7 @@ namespace UnityEngine
         {
             if (!isKinematic)
             {
-                velocity += (new Vector2(0f, -9.81f * gravityScale) + force / mass) * dt;
+                velocity += (new Vector2(0f, -9.81f) + force / mass) * dt;
             }
             force = Vector2.zero;
             transform.position += (Vector3)(velocity * dt);
@@ -109,10 +108,8 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider { get; internal set; }
-        public Vector2 point { get; internal set; }
         public Vector2 normal { get; internal set; }
         public float distance { get; internal set; }
-        public float fraction { get; internal set; }
         public Transform transform => (object)collider == null ? null : collider.transform;
         public static implicit operator bool(RaycastHit2D hit) => (object)hit.collider != null;
     }
@@ -196,8 +193,7 @@ namespace UnityEngine
                 }
                 hits.Add(new RaycastHit2D
                 {
-                    collider = c, point = origin + d * t, normal = normal, distance = t,
-                    fraction = float.IsInfinity(distance) || distance == 0f ? 0f : t / distance
+                    collider = c, normal = normal, distance = t
                 });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
