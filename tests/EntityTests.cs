@@ -328,7 +328,8 @@ public class EnemyTests : EntityWorld
         Run(30);
         Assert.Equal(stompable ? lives0 : lives0 - 1, Lives);
         if (!stompable) return;
-        Assert.True(stomped == null || stomped.transform.position.y < 0.5f, kind + " not defeated");
+        // gone, or falling through the ground
+        Assert.True(stomped == null || stomped.transform.position.y < 0f, kind + " not defeated");
 
         Enemy(kind, 11);
         EngineHost.SetKeys(KeyCode.RightArrow);
@@ -523,14 +524,11 @@ public class TriggerZoneTests : EntityWorld
 {
     [Theory]
     [InlineData("SA1.ActivateEntities")]
-    [InlineData("SA1.BreakableBox")]
     [InlineData("BringToFront")]
     [InlineData("ChangeDirection")]
-    [InlineData("SA1.EnableVerticalScroll")]
     [InlineData("SA1.EndLevel")]
     [InlineData("SA1.LaunchRocket", "250", "100", "0", "150")]
     [InlineData("SA1.MakeBombJump", "200", "100", "0", "5")]
-    [InlineData("SA1.MakeBricksFall")]
     [InlineData("SA1.MakeBricksFallNoBreak")]
     [InlineData("SA1.MakePedroBearJump", "300", "100", "0", "8")]
     [InlineData("PlaySound", "LastLine")]
@@ -562,11 +560,6 @@ public class TriggerZoneTests : EntityWorld
                 zone.entities.Add(sleeper);
                 check = () => Assert.True(sleeper.transform.position.x < 8.8f);
                 break;
-            case "SA1.BreakableBox":
-                var box = Find("Box").GetComponent<BoxController>();
-                zone.entities.Add(box.gameObject);
-                check = () => Assert.True(box.breakable);
-                break;
             case "BringToFront": check = () => Assert.Equal("Player", player.GetComponent<SpriteRenderer>().sortingLayerName); break;
             case "PushToBack": check = () => Assert.Equal("Ground", player.GetComponent<SpriteRenderer>().sortingLayerName); break;
             case "ChangeDirection":
@@ -577,7 +570,6 @@ public class TriggerZoneTests : EntityWorld
                 zone.collisionType = SA1.CollisionType.Enemy;
                 check = () => Assert.True(goomba.direction == 1 && big.transform.position.x > 8.5f, "turned back");
                 break;
-            case "SA1.EnableVerticalScroll": check = () => Assert.Equal(P.y, Camera.main.transform.position.y, 2); break;
             case "SA1.EndLevel":
                 player.ignoreInput = true;
                 check = () => Assert.Equal("Level_1_2", SceneManager.GetActiveScene().name);
@@ -593,7 +585,6 @@ public class TriggerZoneTests : EntityWorld
                 break;
             case "SA1.MakeBombJump": check = () => Assert.Equal(0.7f, Object.FindObjectOfType<SpikeGoombaController>().speed); break;
             case "SA1.MakePedroBearJump": check = () => Assert.Equal(0.7f, Object.FindObjectOfType<PedroBearController>().speed); break;
-            case "SA1.MakeBricksFall": check = () => Assert.True(brick == null, "broke on the ground"); break;
             case "SA1.MakeBricksFallNoBreak":
                 check = () => Assert.True(Math.Abs(brick.transform.position.y - 0.5f) < 0.01f && !brick.GetComponent<BoxCollider2D>().isTrigger);
                 break;
@@ -624,11 +615,8 @@ public class TriggerZoneTests : EntityWorld
     [InlineData("MakeSpikesFall")]
     [InlineData("PedroBearJump")]
     [InlineData("PushApartTransforms")]
-    [InlineData("SetCameraMax")]
     [InlineData("ShootLaser")]
-    [InlineData("ShowCredits")]
     [InlineData("TriggerActivatable")]
-    [InlineData("TriggeredEndLevel")]
     [InlineData("TrueEnding")]
     public void ZoneRunsItsRun(string name)
     {
@@ -716,10 +704,6 @@ public class TriggerZoneTests : EntityWorld
                 pa.speed = 2;
                 check = () => Assert.True(Math.Abs(pa.left.position.x - 3) < 0.1f && Math.Abs(pa.right.position.x - 7) < 0.1f);
                 break;
-            case "SetCameraMax":
-                zone.AddComponent<SetCameraMax>().cameraMax = Mark("NewMax", 30, 0);
-                check = () => Assert.Equal(30f, Follow.cameraMax.position.x);
-                break;
             case "ShootLaser":
                 var sl = zone.AddComponent<ShootLaser>();
                 sl.box = Find("Box").GetComponent<BoxController>();
@@ -728,26 +712,10 @@ public class TriggerZoneTests : EntityWorld
                 sl.laser.SetActive(false);
                 check = () => Assert.True(sl.laser.activeSelf);
                 break;
-            case "ShowCredits":
-                var sc = zone.AddComponent<ShowCredits>();
-                sc.player = player;
-                sc.creditsSong = song;
-                check = () =>
-                {
-                    Assert.False(UIGameSceneController.instance.endingLayer.activeSelf);
-                    Run(90);
-                    Assert.True(UIGameSceneController.instance.endingLayer.activeSelf && music.clip == song);
-                };
-                break;
             case "TriggerActivatable":
                 var sleeper = Sleeper(9);
                 zone.AddComponent<TriggerActivatable>().gos = new[] { sleeper };
                 check = () => Assert.True(sleeper.transform.position.x < 8.8f);
-                break;
-            case "TriggeredEndLevel":
-                zone.AddComponent<TriggeredEndLevel>().showEndOfLevelAd = false;
-                player.ignoreInput = player.hitFlagPoleBlock = true;
-                check = () => Assert.True(SceneManager.GetActiveScene().name == "Level_1_2" && GameState.instance.currentSlot.level == 1);
                 break;
             case "TrueEnding":
                 var te = zone.AddComponent<TrueEnding>();

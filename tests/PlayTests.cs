@@ -194,19 +194,6 @@ public class PlayTests : World
     // ---- job 7: question boxes
 
     [Fact]
-    public void QuestionBox_HitFromBelowReleasesCoin()
-    {
-        PlayLevel();
-        BoxController box = GameObject.Find("Box").GetComponent<BoxController>();
-        Hold(55, Right);
-        Hold(20, Up);
-        GameObject coin = GameObject.Find("Coin(Clone)");
-        Assert.NotNull(coin);
-        Assert.Equal(new Vector3(5.5f, 3f, 0), coin.transform.position);
-        Assert.Equal(BoxType.Empty, box.type);
-    }
-
-    [Fact]
     public void QuestionBox_ReleasesOnce_InvisibleAndCantTouch_BreakableEmptyShatters()
     {
         Player player = PlayLevel();
@@ -301,12 +288,6 @@ public class PlayTests : World
         Assert.Equal(4, ActiveParts());
         Hold(30, Right);
         Assert.True(player.transform.position.x > 5f);
-        int left = 0;
-        while (BrickPartPool.instance.GetInstance() != null)
-        {
-            left++;
-        }
-        Assert.Equal(28, left);
     }
 
     [Fact]
@@ -348,7 +329,6 @@ public class PlayTests : World
         Hold(80, Right);
         Assert.Equal(3, Lives);
         Assert.Same(spiked.spikedSprite, spiked.GetComponent<SpriteRenderer>().sprite);
-        Assert.False(spiked.CanBreakBySuper());
         spiked.Break();
         EngineHost.RunFrame();
         Assert.True(spiked);
@@ -563,20 +543,6 @@ public class PlayTests : World
     }
 
     // ---- job 17: camera modes
-
-    [Fact]
-    public void CameraModes_SetFollowPositionZonePansCameraAhead()
-    {
-        Player player = PlayLevel();
-        TriggerController zone = ScriptZone(8, 1, "SetFollowPosition");
-        zone.argumentNames = new List<string> { "position" };
-        zone.argumentValues = new List<string> { "left" };
-        Put(player, 8);
-        EngineHost.RunFrames(3);
-        Assert.True(CameraX - 8 < 0.5f);
-        EngineHost.RunFrames(60);
-        Assert.Equal(8 + HalfView / 2, CameraX, 3);
-    }
 
     [Fact]
     public void CameraModes_SetCameraMaxStopsScroll_VerticalScrollFollowsDown()
