@@ -29,7 +29,6 @@ namespace AppodealAds.Unity.Api
         private static readonly int[] kindMask = { INTERSTITIAL, BANNER | BANNER_BOTTOM, REWARDED_VIDEO };
 
         private static readonly bool[] autoCache = new bool[3];
-        private static readonly bool[] requested = new bool[3];
         private static readonly bool[] loaded = new bool[3];
         private static LogLevel logLevel = LogLevel.None;
         private static IInterstitialAdListener interstitialListener;
@@ -40,9 +39,8 @@ namespace AppodealAds.Unity.Api
         {
             for (int kind = 0; kind < 3; kind++)
             {
-                requested[kind] = (adTypes & kindMask[kind]) != 0;
                 loaded[kind] = false;
-                if (requested[kind] && autoCache[kind])
+                if ((adTypes & kindMask[kind]) != 0 && autoCache[kind])
                     Load(kind);
             }
         }
