@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using AppodealAds.Unity.Api;
 using AppodealAds.Unity.Common;
@@ -79,8 +78,18 @@ public class GameFlowTests : World
 
     // ---- Job 1: save data
     [Fact]
-    public void SaveData_FirstRunWritesThreeUnusedSlots_LaterRunReadsThemBack_OtherTypeRefused()
+    public void SaveData_FirstRunWritesThreeUnusedSlots_LaterRunReadsThemBack_OtherTypeOrCutFileRefused()
     {
+        // A later run: a fresh world on the same folder.
+        void LaterRun()
+        {
+            EngineHost.Reset();
+            GameState.instance = null;
+            Application.persistentDataPath = saveFolder;
+            Scenes.RegisterAll();
+            EngineHost.LoadScene("MainMenu");
+        }
+
         EngineHost.LoadScene("MainMenu");
         GameData first = Saved();
         Assert.Equal(3, first.saveSlots.Length);
@@ -91,12 +100,7 @@ public class GameFlowTests : World
         GameState.instance.gameData.saveSlots[1].level = 4;
         GameState.instance.SaveData();
 
-        // A later run: a fresh world on the same folder.
-        EngineHost.Reset();
-        GameState.instance = null;
-        Application.persistentDataPath = saveFolder;
-        Scenes.RegisterAll();
-        EngineHost.LoadScene("MainMenu");
+        LaterRun();
         SaveSlot slot1 = GameState.instance.gameData.saveSlots[1];
         Assert.True(slot1.inUse);
         Assert.Equal(4, slot1.level);
@@ -110,10 +114,18 @@ public class GameFlowTests : World
             new BinaryFormatter().Serialize(file, new Foreign());
 #pragma warning restore SYSLIB0011
         }
-        Assert.Throws<SerializationException>(() => GameState.instance.LoadSaveData());
+        GameState.instance.LoadSaveData();
+        Assert.Equal(4, GameState.instance.gameData.saveSlots[1].level);
         // the refused file is closed: the next save writes over it
         GameState.instance.SaveData();
         Assert.Equal(4, Saved().saveSlots[1].level);
+
+        // A file cut short (the game killed while saving) is refused too: the run starts on the
+        // defaults, with its ads and scene hook set up.
+        string path = Path.Combine(saveFolder, "gameData.bin");
+        File.WriteAllBytes(path, File.ReadAllBytes(path)[..100]);
+        Assert.DoesNotContain("Exception", Logged(LaterRun));
+        Assert.False(GameState.instance.gameData.saveSlots[1].inUse);
     }
 
     // ---- Job 2: main menu

@@ -51,6 +51,25 @@ public abstract class World : IDisposable
         return UnityEngine.Object.FindObjectOfType<Player>();
     }
 
+    /// <summary>What the scripts log while the action runs.</summary>
+    protected static string Logged(Action run)
+    {
+        TextWriter console = Console.Out;
+        StringWriter log = new StringWriter();
+        Console.SetOut(log);
+        EngineHost.quiet = false;
+        try
+        {
+            run();
+        }
+        finally
+        {
+            Console.SetOut(console);
+            EngineHost.quiet = true;
+        }
+        return log.ToString();
+    }
+
     protected static GameObject Find(string name)
     {
         return GameObject.Find(name);

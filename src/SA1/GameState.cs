@@ -115,6 +115,12 @@ namespace SA1
                 {
                     gameData = (GameData)bf.Deserialize(file);
                 }
+                catch (SerializationException e)
+                {
+                    // A truncated or corrupted file, or one of another type, is refused: the data
+                    // already held stays, and the next save writes over the file.
+                    Debug.LogWarning("GameData file can't be read: " + e.Message);
+                }
                 finally
                 {
                     file.Close();
@@ -159,10 +165,13 @@ namespace SA1
 
                 BinaryFormatter bf = new BinaryFormatter();
                 bf.Serialize(file, gameData);
-                file.Close();
             }
             finally
             {
+                if (file != null)
+                {
+                    file.Close();
+                }
             }
         }
 
