@@ -132,13 +132,12 @@ namespace SA1
         // Collision with stuff and player below
         public void CollisionWithPlayer(Player player, RaycastHit2D hit)
         {
-            // playerGrab is not set here. The coroutine sets it a frame later, so a second call in
-            // between can start a second grab.
             if (!playerGrab)
             {
                 player.dontCallMoveOnController = true;
                 player.ignoreInput = true;
 
+                playerGrab = true;
                 StartCoroutine(nameof(GrabAndThrowPlayer), player);
             }
         }
