@@ -207,6 +207,20 @@ public class SpecialBlockTests : EntityWorld
         Assert.True(clouds.skyBkg.enabled && !clouds.normalBkg.enabled);
         Assert.False(player.ignoreInput);
         Assert.Equal(lives0, Lives);
+
+        // a pipe in the clouds leads back, and the player runs on from its exit
+        Solid("PipeBody", 28.5f, 1, 2, 2);
+        Trig("Pipe", 28.5f, 2.5f, 1.5f, 1).AddComponent<PipeController>().areaSwitcher = clouds.gameObject;
+        clouds.playerExitPosition = Mark("CloudExit", 40, 1);
+        Put(28.2f, 2.5f);
+        Run(30);
+        EngineHost.SetKeys(KeyCode.DownArrow);
+        Run(150);
+        Assert.Equal(40, P.x, 1);
+        Assert.True(clouds.normalBkg.enabled && !clouds.skyBkg.enabled);
+        EngineHost.SetKeys(KeyCode.RightArrow);
+        Run(30);
+        Assert.True(P.x > 41, "ran to " + P.x);
     }
 
     [Fact]
@@ -477,8 +491,12 @@ public class EnemyTests : EntityWorld
     {
         Play();
         var hand = Enemy("Grabby", 3).GetComponent<Grabby>().throwOffset;
-        for (int i = 0; i < 120 && !player.ignoreInput; i++) EngineHost.RunFrame();
-        Run(10);
+        string log = Logged(() =>
+        {
+            for (int i = 0; i < 120 && !player.ignoreInput; i++) EngineHost.RunFrame();
+            Run(10);
+        });
+        Assert.Single(log.Split('\n'), line => line.Contains("Grab and throw"));
         Assert.True(player.ignoreInput, "grabbed");
         Assert.True((hand.position - P).magnitude < 0.01f, "held in the hand");
         float heldX = P.x;
@@ -767,24 +785,30 @@ public class TriggerZoneTests : EntityWorld
     }
 
     [Fact]
-    public void ZonePullsOnlyForItsCollisionTypeAndOnlyFromTheRightWhenASideIsBarred()
+    public void ZonePullsOnlyForItsCollisionTypeAndOnlyFromAnAllowedSide()
     {
         Play();
+        // The player (x 1) enters these zones through their left side, and the low one through its top.
         var noLeft = Zone("SA1.MakeBombJump", 1.5f, "400", "100");
         var noRight = Zone("SA1.MakeBombJump", 1.5f, "400", "100");
         var enemies = Zone("SA1.MakeBombJump", 1.5f, "400", "100");
+        var onlyTop = Zone("SA1.MakeBombJump", 1, "400", "100");
+        onlyTop.transform.position = new Vector3(1, -0.5f, 0);
         PedroBearJump bears = BearZone(1.5f), enemyBears = BearZone(1.5f);
         noLeft.canCollideFromLeft = noRight.canCollideFromRight = bears.canCollideFromTop = false;
+        onlyTop.canCollideFromLeft = onlyTop.canCollideFromRight = onlyTop.canCollideFromBottom = false;
         enemies.collisionType = enemyBears.collisionType = SA1.CollisionType.Enemy;
-        Component[] zones = { noLeft, noRight, enemies, bears, enemyBears };
+        Component[] zones = { noLeft, noRight, enemies, bears, enemyBears, onlyTop };
         Run(3);
-        Assert.Equal(0, Count<SpikeGoombaController>() + Count<PedroBearController>());
+        Assert.Equal(2, Count<SpikeGoombaController>());
+        Assert.Equal(1, Count<PedroBearController>());
 
+        // now through their right side
         foreach (var z in zones) z.transform.position = new Vector3(0.5f, 1, 0);
         Toggle(zones, 1);
         Run(2);
-        Assert.Equal(1, Count<SpikeGoombaController>());
-        Assert.Equal(1, Count<PedroBearController>());
+        Assert.Equal(3, Count<SpikeGoombaController>());
+        Assert.Equal(2, Count<PedroBearController>());
     }
 
     [Fact]

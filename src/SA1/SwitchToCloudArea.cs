@@ -48,9 +48,8 @@ namespace SA1
             follow.cameraMax = prev_cameraMax;
             follow.ComputeBoundaries();
 
-            // Input stays off on return, leaving the player under scripted control after exiting
-            // the clouds.
-            player.GetComponent<Player>().ignoreInput = true;
+            // Restores input, undoing the lock set by the pipe.
+            player.GetComponent<Player>().ignoreInput = false;
             player.GetComponent<Player>().dontCallMoveOnController = false;
 
             skyBkg.enabled = false;

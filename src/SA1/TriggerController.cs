@@ -62,8 +62,8 @@ namespace SA1
             if (collisionType == null)
                 return;
 
-            // With every side allowed any entry pulls; otherwise only entry from the right is
-            // checked.
+            // With every side allowed any entry pulls; otherwise the side it enters through must be
+            // allowed.
             bool directionCrazyRestrictions =
                 canCollideFromBottom && canCollideFromLeft && canCollideFromRight && canCollideFromTop;
             if (collisionType.CollisionType() == this.collisionType)
@@ -74,12 +74,11 @@ namespace SA1
                 }
                 else
                 {
-                    if (canCollideFromRight)
+                    Vector2 side = UnityTriggerController.EntrySide(GetComponent<Collider2D>(), other);
+                    if ((canCollideFromRight && side == Vector2.right) || (canCollideFromLeft && side == Vector2.left)
+                        || (canCollideFromTop && side == Vector2.up) || (canCollideFromBottom && side == Vector2.down))
                     {
-                        if (other.transform.position.x > transform.position.x)
-                        {
-                            Pull(other.gameObject);
-                        }
+                        Pull(other.gameObject);
                     }
                 }
             }

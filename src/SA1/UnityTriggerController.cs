@@ -79,16 +79,33 @@ namespace SA1
 				{
 					this.Pull(other.gameObject);
 				}
-				else if (canCollideFromRight)
+				else
 				{
-					// The entity's centre must lie right of the trigger's centre.
-					if (other.transform.position.x > this.transform.position.x)
+					Vector2 side = EntrySide(this.GetComponent<Collider2D>(), other);
+					if ((canCollideFromRight && side == Vector2.right) || (canCollideFromLeft && side == Vector2.left)
+						|| (canCollideFromTop && side == Vector2.up) || (canCollideFromBottom && side == Vector2.down))
 					{
 						this.Pull(other.gameObject);
 					}
 				}
 			}
 		} // OnTriggerEnter2D
+
+		/// <summary>
+		/// The side of the zone an entity enters through: the one where the two overlap least.
+		/// </summary>
+		public static Vector2 EntrySide(Collider2D zone, Collider2D entity)
+		{
+			Bounds a = zone.bounds;
+			Bounds b = entity.bounds;
+			float right = a.max.x - b.min.x, left = b.max.x - a.min.x;
+			float top = a.max.y - b.min.y, bottom = b.max.y - a.min.y;
+			if (Mathf.Min(right, left) <= Mathf.Min(top, bottom))
+			{
+				return right <= left ? Vector2.right : Vector2.left;
+			}
+			return top <= bottom ? Vector2.up : Vector2.down;
+		} // EntrySide
 
 		/// <summary>
 		/// Executes OnExitTriggerZone if the entity exiting the trigger is the type defined in collisionType.
