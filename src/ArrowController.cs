@@ -12,7 +12,7 @@ public class ArrowController : MonoBehaviour
         rigidbody.velocity = new Vector2(11f, 9f);
         float angle = Vector2.Angle(Vector2.right, rigidbody.velocity);
         // Vector2.Angle is unsigned, so this holds only while the launch velocity points upward.
-        transform.localRotation = Quaternion.Euler(new Vector3(1f, 1f, angle));
+        transform.localRotation = Quaternion.Euler(new Vector3(0f, 0f, angle));
     }
 
     // Update is called once per frame

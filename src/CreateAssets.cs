@@ -29,6 +29,7 @@ public class CreateAssets : MonoBehaviour
         tex.Apply();
         RenderTexture.active = tmp;
         byte[] data = tex.EncodeToPNG();
+        DestroyImmediate(tex);
         // Files are named after the object and overwrite any with the same name.
         File.WriteAllBytes(Application.dataPath + "/Sprites/Covers/" + name + ".png", data);               
     }

@@ -91,7 +91,7 @@ public class PlayRecording : MonoBehaviour
 
 	public float Progress()
 	{
-		if (frameIndex == endFrame)
+		if (frameIndex >= endFrame)
 		{
 			return 1f;
 		}

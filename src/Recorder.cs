@@ -46,9 +46,12 @@ public class Recorder : MonoBehaviour
         if(currentSegment > this.currentSegment)
         {
             // Stores the finished segment at index currentSegment - 1, so segment numbers start at
-            // 1; a segment of 0 would index -1 and throw.
-            segmentsFrameIndex[this.currentSegment - 1].x = segmentStartFrame;
-            segmentsFrameIndex[this.currentSegment - 1].y = frameIndex;
+            // 1; the stretch before the first segment (0) is not stored.
+            if(this.currentSegment > 0)
+            {
+                segmentsFrameIndex[this.currentSegment - 1].x = segmentStartFrame;
+                segmentsFrameIndex[this.currentSegment - 1].y = frameIndex;
+            }
             segmentStartFrame = frameIndex;
             this.currentSegment = currentSegment;
         }

@@ -22,6 +22,7 @@ namespace SA1 {
         return;
       }
       spawning = true;
+      spawnDelta = 0f;
       distance = this.GetComponent<BoxCollider2D>().size.y / 2 + box.GetComponent<BoxCollider2D>().size.y/2;
       StartCoroutine("Spawn");
     }
