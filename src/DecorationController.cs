@@ -20,10 +20,10 @@ public class DecorationController : MonoBehaviour, IDeserializable {
         {
             List<object> position = serializedData[2] as List<object>;
             int xpos = System.Convert.ToInt32(position[1]);
-            int yspos = System.Convert.ToInt32(position[2]);
+            int ypos = System.Convert.ToInt32(position[2]);
 
             // Level units are 50 per world unit, so 250 becomes 5.
-            transform.position = new Vector3(xpos / 50f, yspos / 50f, 0);
+            transform.position = new Vector3(xpos / 50f, ypos / 50f, 0);
             // assume variables are the k,v pairs: offsetType:int currentFrame:int (IGNORE)
             List<object> frameVars = serializedData[3] as List<object>;
             int currentFrame = System.Convert.ToInt32(frameVars[1]);

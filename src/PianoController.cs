@@ -48,8 +48,8 @@ public class PianoController : MonoBehaviour, IDeserializable, IActivateable
     {
         // Position comes from the first point at 1/50 unit scale, so 100 becomes 2.0.
         List<object> firstPoint = serializedData[2] as List<object>;
-        int roundError = System.Convert.ToInt32(firstPoint[1]);
-        int heightError = System.Convert.ToInt32(firstPoint[2]);
-        transform.position = new Vector3(roundError / 50f, heightError / 50f, 0f);
+        int x = System.Convert.ToInt32(firstPoint[1]);
+        int y = System.Convert.ToInt32(firstPoint[2]);
+        transform.position = new Vector3(x / 50f, y / 50f, 0f);
     }
 }

@@ -19,9 +19,9 @@ public class RocketGoombaController : MonoBehaviour, IDeserializable, IActivatea
     {
         // Element 2 holds the first point; entries 1 and 2 divided by 50 give world x and y.
         List<object> firstPoint = serializedData[2] as List<object>;
-        int roundError = System.Convert.ToInt32(firstPoint[1]);
-        int heightError = System.Convert.ToInt32(firstPoint[2]);
-        transform.position = new Vector3(roundError / 50f, heightError / 50f, 0f);
+        int x = System.Convert.ToInt32(firstPoint[1]);
+        int y = System.Convert.ToInt32(firstPoint[2]);
+        transform.position = new Vector3(x / 50f, y / 50f, 0f);
     }
 
     public void Activate()

@@ -83,9 +83,9 @@ namespace SA1{
         {
             // Element 2 holds the first point; entries 1 and 2 divided by 50 give the position.
             List<object> firstPoint = serializedData[2] as List<object>;
-            int roundError = System.Convert.ToInt32(firstPoint[1]);
-            int heightError = System.Convert.ToInt32(firstPoint[2]);
-            transform.position = new Vector3(roundError / 50f, heightError / 50f, 0f);
+            int x = System.Convert.ToInt32(firstPoint[1]);
+            int y = System.Convert.ToInt32(firstPoint[2]);
+            transform.position = new Vector3(x / 50f, y / 50f, 0f);
         }
 
         public void ChangeDirection(){

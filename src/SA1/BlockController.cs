@@ -49,11 +49,11 @@ namespace SA1{
         public void Deserialize(List<object> serializedData)
         {
             List<object> firstPoint = serializedData[2] as List<object>;
-            int roundError = System.Convert.ToInt32(firstPoint[1]);
-            int heightError = System.Convert.ToInt32(firstPoint[2]);
+            int x = System.Convert.ToInt32(firstPoint[1]);
+            int y = System.Convert.ToInt32(firstPoint[2]);
             // Blocks are shifted 0.3 units on both axes from the stored point, so 100, 100 becomes
             // 2.3, 2.3.
-            transform.position = new Vector3(roundError / 50f + 0.3f, heightError / 50f + 0.3f, 0f);
+            transform.position = new Vector3(x / 50f + 0.3f, y / 50f + 0.3f, 0f);
         }
 
         public bool CanBreakBySuper()

@@ -238,22 +238,22 @@ namespace SA1 {
       var y = System.Convert.ToInt32(location[2]);
       this.transform.position = new Vector3((float)x/50, (float)y/50, 0);
 
-      var type1 = (List<object>)serializedData[3];
-      this.type = (BoxType)System.Convert.ToInt32(type1[1]);
+      var typeData = (List<object>)serializedData[3];
+      this.type = (BoxType)System.Convert.ToInt32(typeData[1]);
 
       if (serializedData.Count > 4) {
-        var payload1 = (List<object>)serializedData[4];
-        this.payloadType = (BoxPayload)System.Convert.ToInt32(payload1[1]);
+        var payloadData = (List<object>)serializedData[4];
+        this.payloadType = (BoxPayload)System.Convert.ToInt32(payloadData[1]);
       }
 
       if (serializedData.Count > 5) {
-        var trigger1 = (List<object>)serializedData[5];
-        this.trigger1 = System.Convert.ToString(trigger1[1]);
+        var trigger1Data = (List<object>)serializedData[5];
+        this.trigger1 = System.Convert.ToString(trigger1Data[1]);
       }
 
       if (serializedData.Count > 6) {
-        var trigger2 = (List<object>)serializedData[6];
-        this.trigger2 = System.Convert.ToString(trigger2[1]);
+        var trigger2Data = (List<object>)serializedData[6];
+        this.trigger2 = System.Convert.ToString(trigger2Data[1]);
       }
 
       // A hidden block is drawn at 30% alpha, which only shows when its renderer is enabled.

@@ -49,9 +49,9 @@ namespace SA1{
             // Element 2 of the level data is the first point; its entries 1 and 2 are x and y in
             // units of 1/50, so 150 becomes 3.0.
             List<object> firstPoint = serializedData[2] as List<object>;
-            int roundError = System.Convert.ToInt32(firstPoint[1]);
-            int heightError = System.Convert.ToInt32(firstPoint[2]);
-            transform.position = new Vector3(roundError / 50f, heightError / 50f, 0f);
+            int x = System.Convert.ToInt32(firstPoint[1]);
+            int y = System.Convert.ToInt32(firstPoint[2]);
+            transform.position = new Vector3(x / 50f, y / 50f, 0f);
         }
     }
 

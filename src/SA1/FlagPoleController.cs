@@ -79,10 +79,10 @@ namespace SA1
         {
             List<object> position = serializedData[2] as List<object>;
             int xpos = System.Convert.ToInt32(position[1]);
-            int yspos = System.Convert.ToInt32(position[2]);
+            int ypos = System.Convert.ToInt32(position[2]);
 
             // Uses the same scale as decorations: 50 level units per world unit.
-            transform.position = new Vector3(xpos / 50f, yspos / 50f, 0);
+            transform.position = new Vector3(xpos / 50f, ypos / 50f, 0);
         }
     }
 }

@@ -1174,10 +1174,10 @@ namespace SA1
             
             // Expects element 2 to be a list whose entries 1 and 2 are integer X and Y. Dividing
             // by 50 turns them into world units, for example 250 becomes 5.0.
-            List< object > transformDict = serializedData[ 2 ] as List< object >;
+            List< object > serializedPosition = serializedData[ 2 ] as List< object >;
 
-            int X = Convert.ToInt32( transformDict[ 1 ] );
-            int Y = Convert.ToInt32( transformDict[ 2 ] );
+            int X = Convert.ToInt32( serializedPosition[ 1 ] );
+            int Y = Convert.ToInt32( serializedPosition[ 2 ] );
 
             Debug.Log( "Player: (" + X + "," + Y + ")" );
             transform.position = new Vector3( X / 50.0f, Y / 50.0f, 0 );
