@@ -67,27 +67,27 @@ public class FollowTargetCastle : MonoBehaviour {
 
                 // Tile widths in world units, using only the x scale. a and c share one width, and
                 // b and d share the other.
-                float ab_size = paralax_a.GetComponent<SpriteRenderer>().sprite.bounds.size.x * paralax_a.transform.localScale.x;
-                float cd_size = paralax_b.GetComponent<SpriteRenderer>().sprite.bounds.size.x * paralax_b.transform.localScale.x;
+                float a_size = paralax_a.GetComponent<SpriteRenderer>().sprite.bounds.size.x * paralax_a.transform.localScale.x;
+                float b_size = paralax_b.GetComponent<SpriteRenderer>().sprite.bounds.size.x * paralax_b.transform.localScale.x;
 
-                float combined_backup = ab_size + cd_size;
+                float combined_size = a_size + b_size;
 
                 // Splits camera x into whole periods of (a+b)*factor. Floor keeps negative x in
                 // the right period.
-                int part = (int)Mathf.Floor(mainCamera.transform.position.x / (combined_backup * paralaxFactor));
+                int part = (int)Mathf.Floor(mainCamera.transform.position.x / (combined_size * paralaxFactor));
 
-                float part_remainder = mainCamera.transform.position.x - part * (combined_backup * paralaxFactor);
+                float part_remainder = mainCamera.transform.position.x - part * (combined_size * paralaxFactor);
 
                 // move a over
-                Vector3 vec = new Vector3(part * (combined_backup * paralaxFactor) + (paralaxFactor - 1) * part_remainder / paralaxFactor, paralax_a.transform.position.y, paralax_a.transform.position.z);
+                Vector3 vec = new Vector3(part * (combined_size * paralaxFactor) + (paralaxFactor - 1) * part_remainder / paralaxFactor, paralax_a.transform.position.y, paralax_a.transform.position.z);
                 paralax_a.transform.position = vec;
 
                 // Neighbouring strips overlap by 0.01 so no seam shows between tiles.
-                vec = new Vector3(paralax_a.transform.position.x + ab_size - 0.01f, paralax_b.transform.position.y, paralax_b.transform.position.z);
+                vec = new Vector3(paralax_a.transform.position.x + a_size - 0.01f, paralax_b.transform.position.y, paralax_b.transform.position.z);
                 paralax_b.transform.position = vec;
-                vec = new Vector3(paralax_a.transform.position.x - ab_size + 0.01f, paralax_c.transform.position.y, paralax_c.transform.position.z);
+                vec = new Vector3(paralax_a.transform.position.x - a_size + 0.01f, paralax_c.transform.position.y, paralax_c.transform.position.z);
                 paralax_c.transform.position = vec;
-                vec = new Vector3(paralax_b.transform.position.x + cd_size - 0.01f, paralax_d.transform.position.y, paralax_d.transform.position.z);
+                vec = new Vector3(paralax_b.transform.position.x + b_size - 0.01f, paralax_d.transform.position.y, paralax_d.transform.position.z);
                 paralax_d.transform.position = vec;
             }
 	}

@@ -22,8 +22,8 @@ public class PlayRecording : MonoBehaviour
     /// </summary>
     public void Load()
     {
-		string res = GameState.instance.SceneForLevel(GameState.instance.currentLevel);
-		recording = Resources.Load("Replays/" + res, typeof (Recording)) as Recording;
+		string sceneName = GameState.instance.SceneForLevel(GameState.instance.currentLevel);
+		recording = Resources.Load("Replays/" + sceneName, typeof (Recording)) as Recording;
 		lastUpdate = new List<FrameAction>();
 		segment = Mathf.Max(1, GameState.instance.deathSegment);
 

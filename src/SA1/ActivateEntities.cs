@@ -11,10 +11,10 @@ namespace SA1
         {
             foreach (GameObject entity in entities)
             {
-                IActivateable activeteable = entity.GetComponent<IActivateable>();
-                if (activeteable != null)
+                IActivateable activateable = entity.GetComponent<IActivateable>();
+                if (activateable != null)
                 {
-                    activeteable.Activate();
+                    activateable.Activate();
                 }
             }
         }

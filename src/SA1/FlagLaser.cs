@@ -20,10 +20,10 @@ namespace SA1
         // Update is called once per frame
         void Update()
         {
-            float deltaVelocity = velocity.y * Time.deltaTime;
+            float deltaVelocityY = velocity.y * Time.deltaTime;
             float deltaVelocityX = velocity.x * Time.deltaTime;
 
-            transform.Translate(new Vector3(deltaVelocityX, deltaVelocity, 0));
+            transform.Translate(new Vector3(deltaVelocityX, deltaVelocityY, 0));
 
             ttl -= Time.deltaTime;
             if (ttl < 0)

@@ -36,7 +36,7 @@ namespace SA1
         public AudioClip spawnClip;
         bool spawning = false;
         public float spawnSpeed = 1f;
-        Transform throwenObject;
+        Transform thrownObject;
 
         BoxCollider2D boxCollider;
         Vector3 spawnOrigin;
@@ -78,9 +78,9 @@ namespace SA1
             }
 
             // The held object is pinned to the hand every frame until it is thrown.
-            if (throwenObject != null)
+            if (thrownObject != null)
             {
-                throwenObject.position = throwOffset.position;
+                thrownObject.position = throwOffset.position;
             }
 
             if (spawning)
@@ -272,7 +272,7 @@ namespace SA1
             player.hitFlagPoleBlock = false;
             player.goingDownFlagPole = false;
 
-            throwenObject = player.transform;
+            thrownObject = player.transform;
 
             // Prepare throw
             yield return new WaitForSeconds(0.5f);
@@ -289,7 +289,7 @@ namespace SA1
             // ground check.
             player.notGroundedThisFrame = true;
 
-            throwenObject = null;
+            thrownObject = null;
 
             // Walk a little bit
             yield return new WaitForSeconds(0.75f);
@@ -327,7 +327,7 @@ namespace SA1
             GetComponent<SpriteRenderer>().sprite = throwSprite;
             mushroom.transform.position = throwOffset.position;
             mushroom.dontMove = true;
-            throwenObject = mushroom.transform;
+            thrownObject = mushroom.transform;
 
             // Prepare throw
             yield return new WaitForSeconds(0.5f);
@@ -339,7 +339,7 @@ namespace SA1
             mushroom.velocity = throwVelocityMushroom;
             mushroom.dontMove = false;
 
-            throwenObject = null;
+            thrownObject = null;
 
             // Walk a little bit
             yield return new WaitForSeconds(0.75f);
@@ -400,8 +400,8 @@ namespace SA1
             float spawnHeight = GetComponent<BoxCollider2D>().size.y / 2
             + box.GetComponent<BoxCollider2D>().size.y / 2 + .1f;
 
-            float du = spawnHeight / spawnSpeed + 0.02f;
-            Invoke("FinishedSpawning", du);
+            float duration = spawnHeight / spawnSpeed + 0.02f;
+            Invoke("FinishedSpawning", duration);
 
         }
 

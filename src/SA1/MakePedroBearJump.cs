@@ -27,11 +27,11 @@ namespace SA1
 				vy = Convert.ToInt16(argumentValues[3]);
 			}
 
-			var tgo = Instantiate(Resources.Load("Prefabs/Pedro_Bear", typeof(GameObject)),
+			var bear = Instantiate(Resources.Load("Prefabs/Pedro_Bear", typeof(GameObject)),
 				new Vector3(x, y, 1f), Quaternion.identity) as GameObject;
 
-			tgo.GetComponent<PedroBearController>().velocity.y = vy;
-			tgo.GetComponent<PedroBearController>().speed = 0.7f;
+			bear.GetComponent<PedroBearController>().velocity.y = vy;
+			bear.GetComponent<PedroBearController>().speed = 0.7f;
 		} // Start
 
 		/// <summary>

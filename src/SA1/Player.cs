@@ -67,7 +67,7 @@ namespace SA1
         public float StillCanJumpDT = 1.0f;
 
         // true if the player was on ground in the previous frame
-        private bool previousCollisionBellow = false;
+        private bool previousCollisionBelow = false;
 
         // the gravity applied to player
         public float gravity = -10;
@@ -155,7 +155,7 @@ namespace SA1
 
 
             controller = GetComponent<Controller2D>();
-            controller.onControllerCollidedEvent += OnControllerColission;
+            controller.onControllerCollidedEvent += OnControllerCollision;
 
             spriteRenderer  = GetComponent<SpriteRenderer>();
 
@@ -469,7 +469,7 @@ namespace SA1
 
             // if we were on ground, and not now, and we are moving below
             // so is falling, we need still to jump hehe
-            if( previousCollisionBellow && !controller.collisions.below && velocity.y < 0 )
+            if( previousCollisionBelow && !controller.collisions.below && velocity.y < 0 )
             {
                 StillCanJump = true;
                 StartCoroutine("ResetStillCanJump");
@@ -546,7 +546,7 @@ namespace SA1
 
             // Stored before this frame's move, so next frame can detect the change from grounded
             // to airborne.
-            previousCollisionBellow = controller.collisions.below;
+            previousCollisionBelow = controller.collisions.below;
 
             velocity.y += gravity * Time.deltaTime;
 
@@ -793,7 +793,7 @@ namespace SA1
         /// Runs after the controller has accepted a hit as solid, so it only sees colliders that
         /// NormalCollisionPreStep or SuperCollisionPreStep returned true for.
         /// </summary>
-        private void OnControllerColission( RaycastHit2D hit )
+        private void OnControllerCollision( RaycastHit2D hit )
         {
             if( hit.collider.CompareTag( "Brick" ) )
             {

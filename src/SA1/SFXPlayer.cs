@@ -39,11 +39,11 @@ namespace SA1 {
 				src = Instantiate(Resources.Load("Prefabs/SA_1/SFXPlayer", typeof(GameObject))) as GameObject;
 			}
 			if (src != null) {
-				SFXPlayer para = src.GetComponent<SFXPlayer>();
-				if (para != null) {
+				SFXPlayer sfxPlayer = src.GetComponent<SFXPlayer>();
+				if (sfxPlayer != null) {
 					src.SetActive(true);
-					para.clip = clip;
-					para.PlayClip(volume);
+					sfxPlayer.clip = clip;
+					sfxPlayer.PlayClip(volume);
 				}
 			}
 		}

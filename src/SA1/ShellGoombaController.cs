@@ -20,7 +20,7 @@ namespace SA1 {
 		public float spawnSpeed = 1f;
 		Controller2D controller;
 		SheelGoombaState state;
-		bool ingnoreRestOfRaycastHitsThisFrame;
+		bool ignoreRestOfRaycastHitsThisFrame;
 		float gravity = -15f;
 		Vector2 velocity;
 		bool active;
@@ -70,7 +70,7 @@ namespace SA1 {
 			} 
  
 			// Cleared at the end of the frame so the next frame handles a player hit again.
-			ingnoreRestOfRaycastHitsThisFrame = false;
+			ignoreRestOfRaycastHitsThisFrame = false;
 		}
 			
 		void FlipX(bool flip) {
@@ -91,11 +91,11 @@ namespace SA1 {
 
 			// Several rays can hit the player in one frame, so only the first is handled.
 			// Otherwise one stomp could kick the shell and then stop it.
-			if(ingnoreRestOfRaycastHitsThisFrame) {
+			if(ignoreRestOfRaycastHitsThisFrame) {
 				return;
 			}
 
-			ingnoreRestOfRaycastHitsThisFrame = true;
+			ignoreRestOfRaycastHitsThisFrame = true;
 
 			// A normal pointing up means the player came from above.
 			if(hit.normal.y > 0) {

@@ -185,8 +185,8 @@ namespace SA1
             if (serializedData.Count > 8)
             {
                 // old triggers don't have this. But new ones do.
-                Dictionary<string, object> otherAgrumentsData = serializedData[8] as Dictionary<string, object>;
-                foreach (KeyValuePair<string, object> entry in otherAgrumentsData)
+                Dictionary<string, object> otherArgumentsData = serializedData[8] as Dictionary<string, object>;
+                foreach (KeyValuePair<string, object> entry in otherArgumentsData)
                 {
                     string arg = entry.Key;
                     string value = Convert.ToString(entry.Value);
@@ -200,8 +200,8 @@ namespace SA1
 
             if (serializedData.Count > 11)
             {
-                Dictionary<string, object> otherAgrumentsData = serializedData[11] as Dictionary<string, object>;
-                foreach (KeyValuePair<string, object> entry in otherAgrumentsData)
+                Dictionary<string, object> otherArgumentsData = serializedData[11] as Dictionary<string, object>;
+                foreach (KeyValuePair<string, object> entry in otherArgumentsData)
                 {
                     string arg = entry.Key;
                     string value = Convert.ToString(entry.Value);
@@ -216,8 +216,8 @@ namespace SA1
             if (serializedData.Count > 12)
             {
                 // old triggers don't have this. But new ones do.
-                Dictionary<string, object> otherAgrumentsData = serializedData[12] as Dictionary<string, object>;
-                foreach (KeyValuePair<string, object> entry in otherAgrumentsData)
+                Dictionary<string, object> otherArgumentsData = serializedData[12] as Dictionary<string, object>;
+                foreach (KeyValuePair<string, object> entry in otherArgumentsData)
                 {
                     string arg = entry.Key;
                     string value = Convert.ToString(entry.Value);
