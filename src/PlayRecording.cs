@@ -96,6 +96,6 @@ public class PlayRecording : MonoBehaviour
 			return 1f;
 		}
 		// With start 100, end 300 and frameIndex 200 this gives 0.5.
-		return (float)(frameIndex - startFrame) / (float)(endFrame - startFrame);
+		return (float)(frameIndex - startFrame) / (endFrame - startFrame);
     }
 }

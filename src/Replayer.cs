@@ -77,8 +77,7 @@ public class Replayer : MonoBehaviour
             tries++;
             lastUpdate.RemoveAll((action) =>
             {
-                bool doActionReturnsTrue = true;
-                return action.DoAction() == doActionReturnsTrue;
+                return action.DoAction();
             }
             );
             // After five tries it warns and gives up, so an action that always fails is dropped.

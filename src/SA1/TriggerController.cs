@@ -64,11 +64,11 @@ namespace SA1
 
             // With every side allowed any entry pulls; otherwise the side it enters through must be
             // allowed.
-            bool directionCrazyRestrictions =
+            bool allSidesCanCollide =
                 canCollideFromBottom && canCollideFromLeft && canCollideFromRight && canCollideFromTop;
             if (collisionType.CollisionType() == this.collisionType)
             {
-                if (directionCrazyRestrictions)
+                if (allSidesCanCollide)
                 {
                     Pull(other.gameObject);
                 }
@@ -234,7 +234,6 @@ namespace SA1
             // Type.GetType, the global ones keep their plain name.
             script = "SA1." + Convert.ToString(scriptData[1]);
             if (Type.GetType(script) == null) script = Convert.ToString(scriptData[1]);
-            Type scriptType = Type.GetType(script);
 
             List<object> typeData = serializedData[7] as List<object>;
             collisionType = (CollisionType)Convert.ToInt32(typeData[1]);

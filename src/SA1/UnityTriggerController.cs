@@ -45,7 +45,7 @@ namespace SA1
 		private void OnDrawGizmos()
 		{
 			Gizmos.color = new Color(0, 1, 0, 0.5f);
-			BoxCollider2D collider = this.GetComponent<BoxCollider2D>() as BoxCollider2D;
+			BoxCollider2D collider = this.GetComponent<BoxCollider2D>();
 			float sizeBoxX = collider.size.x; // box zone with
 			float sizeBoxY = collider.size.y; // box zone height
 			Gizmos.DrawCube(
@@ -60,22 +60,21 @@ namespace SA1
 		private void OnTriggerEnter2D(Collider2D other)
 		{
 			Debug.Log("On trigger enter.");
-			ICollisionType collisionType = other.GetComponent<ICollisionType>() as ICollisionType;
+			ICollisionType collisionType = other.GetComponent<ICollisionType>();
 
 			if (collisionType == null)
 			{
 				return;
 			}
 
-			// Despite its name this is true only when all four sides are allowed.
-			bool anySideCanCollide = canCollideFromBottom && canCollideFromLeft && canCollideFromRight
+			bool allSidesCanCollide = canCollideFromBottom && canCollideFromLeft && canCollideFromRight
 				&& canCollideFromTop;
 
 			// Only entities whose ICollisionType matches this trigger's type can pull it.
 			if (collisionType.CollisionType() == this.collisionType)
 			{
 				// With every side allowed, any entry pulls the trigger.
-				if (anySideCanCollide)
+				if (allSidesCanCollide)
 				{
 					this.Pull(other.gameObject);
 				}
@@ -113,7 +112,7 @@ namespace SA1
 		/// <param name="other">The Collider2D of the entity that wants to exit the trigger zone.</param>
 		private void OnTriggerExit2D(Collider2D other)
 		{
-			ICollisionType collisionType = other.GetComponent<ICollisionType>() as ICollisionType;
+			ICollisionType collisionType = other.GetComponent<ICollisionType>();
 
 			if (collisionType == null)
 			{
