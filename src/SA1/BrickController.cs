@@ -197,11 +197,11 @@ namespace SA1
                 }
                 brickPart.transform.position = transform.position;
 
-                float v1 = Random.Range(4.5f, 6.5f);
-                float v2 = Random.Range(4.5f, 6.5f);
+                float velocityX = Random.Range(4.5f, 6.5f);
+                float velocityY = Random.Range(4.5f, 6.5f);
                 float hDir = Mathf.Sign(Random.Range(-1f, 1f));
                 BrickPartController part = brickPart.GetComponent<BrickPartController>();
-                part.velocity = new Vector2(hDir * v1, v2);
+                part.velocity = new Vector2(hDir * velocityX, velocityY);
                 part.tileset = UIGameSceneController.instance.tileset;
             }
         }

@@ -38,13 +38,12 @@ namespace SA1
                 }
                 brickPart.transform.position = transform.position;
 
-                // vertical velocity
-                float v1 = Random.Range(4.5f, 6.5f);
-                float v2 = Random.Range(4.5f, 6.5f);
+                float velocityX = Random.Range(4.5f, 6.5f);
+                float velocityY = Random.Range(4.5f, 6.5f);
                 // The sign of a random value in [-1,1] picks left or right. A value of exactly 0
                 // gives Sign 1.
                 float hDir = Mathf.Sign(Random.Range(-1f, 1f));
-                brickPart.GetComponent<BrickPartController>().velocity = new Vector2(hDir * v1, v2);
+                brickPart.GetComponent<BrickPartController>().velocity = new Vector2(hDir * velocityX, velocityY);
                 // The fragments take this tile's tileset so their sprites match it.
                 brickPart.GetComponent<BrickPartController>().tileset = tileset;
             }

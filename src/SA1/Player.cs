@@ -404,9 +404,9 @@ namespace SA1
             }
 
             float targetVelocityX = moveX * localMoveSpeed;
-            // This is SmoothDamp's maximum speed, not a time. It is 10 when accelerating, 20 when
-            // stopping or turning in the air, and 40 when turning on the ground.
-            float accelerationTime = 10;
+            // SmoothDamp's maximum speed: 10 when accelerating, 20 when stopping or turning in the
+            // air, and 40 when turning on the ground.
+            float maxSpeed = 10;
             
             // Mathf.Sign(0) returns 1, so starting from rest toward the left counts as a reversal
             // and uses the turning caps.
@@ -417,16 +417,16 @@ namespace SA1
                 if( !controller.collisions.below || Mathf.Approximately( targetVelocityX, 0 ) )
                 {
                     // we are on air
-                    accelerationTime = 20;
+                    maxSpeed = 20;
                 }
                 else
                 {
                     // moving in current direction with input
-                    accelerationTime = 40;
+                    maxSpeed = 40;
                 }
             }
 
-            float velX = Mathf.SmoothDamp( velocity.x, targetVelocityX, ref smoothDampVX, 0.1f, accelerationTime );
+            float velX = Mathf.SmoothDamp( velocity.x, targetVelocityX, ref smoothDampVX, 0.1f, maxSpeed );
             // Snapping within 0.1 of the target lets velocity.x reach exactly 0, which the
             // RUN/IDLE choice below depends on.
             if( Mathf.Abs( velX - targetVelocityX ) < 0.1f )
